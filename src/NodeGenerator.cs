@@ -210,7 +210,7 @@ public class NodeGenerator : MonoBehaviour
     /// spriteType is 0 for base, 1 for selectable, 2 for hover and 3 for presence. Any other value
     /// gives the base sprite. An unknown nodeType falls back to the mystery base sprite.
     /// </summary>
-    public Sprite GetNodeSprite(string nodeType, int spriteType) {
+    public Sprite GetNodeSprite(string nodeType, int spriteType = 0) {
         switch (nodeType) 
         {
             case "Mystery":
