@@ -15,7 +15,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
     {
         public AsyncOperationStatus Status { get; internal set; }
         public TObject Result { get; internal set; }
-        public bool IsDone => true;
         public object Current => null;
         public bool MoveNext() => false;
         public void Reset() { }
@@ -58,7 +57,5 @@ namespace UnityEngine.AddressableAssets
         }
 
         public static void Release<TObject>(AsyncOperationHandle<TObject> handle) { }
-
-        public static void Release<TObject>(TObject obj) { }
     }
 }

@@ -85,6 +85,5 @@ namespace UnityEditor.Events
     {
         public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call);
-        public static void AddVoidPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
     }
 }

@@ -72,9 +72,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
-
-        public static Camera main => Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Camera>()).FirstOrDefault(c => c.enabled);
 
         float PixelsPerUnit => Screen.height / (2 * orthographicSize);
 
@@ -103,7 +100,7 @@ namespace UnityEngine
         public static int width => 1920;
         public static int height => 1080;
         public static ScreenOrientation orientation = ScreenOrientation.Portrait;
-        public static bool autorotateToPortrait = true, autorotateToPortraitUpsideDown = true, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
+        public static bool autorotateToPortrait = true, autorotateToPortraitUpsideDown = true;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
     }
 
@@ -128,14 +125,11 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { if (Environment.GetEnvironmentVariable("GAME_LOG") != null) Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) => Log(message);
         public static void LogError(object message)
         {
             Engine.Errors.Add(message?.ToString());
             Console.Error.WriteLine("Error: " + message);
         }
-        public static void LogException(Exception e) => Engine.LogException(e);
     }
 }
 

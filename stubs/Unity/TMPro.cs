@@ -12,7 +12,6 @@ namespace TMPro
     public abstract class TMP_Text : Graphic
     {
         [SerializeField] string m_text = "";
-        public float fontSize = 36;
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
         public void SetText(string sourceText) => text = sourceText;
         public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
@@ -34,8 +33,6 @@ namespace TMPro
         public class OptionData
         {
             public string text;
-            public OptionData() { }
-            public OptionData(string text) { this.text = text; }
         }
 
         [Serializable] public class DropdownEvent : UnityEvent<int> { }

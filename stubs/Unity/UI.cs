@@ -12,7 +12,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] Color m_Color = Color.white;
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public bool raycastTarget = true;
         public virtual string Describe() => null;
         protected string ColourNote() => m_Color == Color.white ? "" : " " + m_Color;
     }
@@ -21,7 +20,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] Sprite m_Sprite;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public float fillAmount = 1;
         public override string Describe() => "image " + (m_Sprite == null ? "-" : m_Sprite.name) + ColourNote();
     }
 
@@ -29,21 +27,15 @@ namespace UnityEngine.UI
     {
         [SerializeField] string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize = 14;
         public override string Describe() => "\"" + m_Text + "\"" + ColourNote();
     }
 
     /// <summary>A control that can be made non-interactable.</summary>
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler
     {
         [SerializeField] bool m_Interactable = true;
-        public Graphic targetGraphic;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public virtual bool IsInteractable() => m_Interactable;
         public virtual void OnPointerDown(PointerEventData eventData) { }
-        public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void OnPointerEnter(PointerEventData eventData) { }
-        public virtual void OnPointerExit(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler, IShown
@@ -55,10 +47,10 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable()) m_OnClick.Invoke();
+            if (isActiveAndEnabled && interactable) m_OnClick.Invoke();
         }
 
-        public string Describe() => IsInteractable() ? "[button]" : "[button, not interactable]";
+        public string Describe() => interactable ? "[button]" : "[button, not interactable]";
     }
 
     public class Toggle : Selectable, IPointerClickHandler, IShown
@@ -67,7 +59,6 @@ namespace UnityEngine.UI
 
         [SerializeField] bool m_IsOn;
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public Graphic graphic;
 
         public bool isOn
         {
@@ -80,14 +71,12 @@ namespace UnityEngine.UI
             }
         }
 
-        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
-
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable()) isOn = !isOn;
+            if (isActiveAndEnabled && interactable) isOn = !isOn;
         }
 
-        public string Describe() => (m_IsOn ? "[x]" : "[ ]") + (IsInteractable() ? "" : " not interactable");
+        public string Describe() => (m_IsOn ? "[x]" : "[ ]") + (interactable ? "" : " not interactable");
     }
 
     public class Dropdown : Selectable, IPointerClickHandler, IShown
@@ -96,18 +85,14 @@ namespace UnityEngine.UI
         public class OptionData
         {
             [SerializeField] string m_Text;
-            [SerializeField] Sprite m_Image;
-            public OptionData() { }
-            public OptionData(string text) { m_Text = text; }
             public string text { get => m_Text; set => m_Text = value; }
-            public Sprite image { get => m_Image; set => m_Image = value; }
         }
 
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
         [SerializeField] List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] int m_Value;
-        public Text captionText;
+        [SerializeField] string m_Caption = "";
         public DropdownEvent onValueChanged = new DropdownEvent();
 
         public List<OptionData> options { get => m_Options; set { m_Options = value; RefreshShownValue(); } }
@@ -125,8 +110,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void SetValueWithoutNotify(int v) { m_Value = v; RefreshShownValue(); }
-
         public void ClearOptions()
         {
             m_Options.Clear();
@@ -134,22 +117,16 @@ namespace UnityEngine.UI
             RefreshShownValue();
         }
 
-        public void AddOptions(List<OptionData> items) { m_Options.AddRange(items); RefreshShownValue(); }
-
-        public void AddOptions(List<string> items) { foreach (string s in items) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
-
-        public void RefreshShownValue()
-        {
-            if (captionText != null) captionText.text = m_Options.Count > m_Value ? m_Options[m_Value].text : "";
-        }
+        /// <summary>Shows the chosen option's text as the caption.</summary>
+        public void RefreshShownValue() => m_Caption = m_Options.Count > m_Value ? m_Options[m_Value].text : "";
 
         public virtual void OnPointerClick(PointerEventData eventData) { }
 
         public string Describe()
         {
             var names = new List<string>();
-            for (int i = 0; i < m_Options.Count; i++) names.Add((i == m_Value ? "*" : "") + m_Options[i].text);
-            return "[dropdown " + m_Value + ": " + string.Join(" / ", names) + "]" + (IsInteractable() ? "" : " not interactable");
+            for (int i = 0; i < m_Options.Count; i++) names.Add(i + " " + m_Options[i].text);
+            return "[dropdown \"" + m_Caption + "\" of " + string.Join(" / ", names) + "]" + (interactable ? "" : " not interactable");
         }
     }
 }
