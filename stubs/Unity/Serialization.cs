@@ -121,7 +121,20 @@ namespace UnityEngine
             {
                 JsonProperty p = base.CreateProperty(member, memberSerialization);
                 p.Readable = p.Writable = true;
+                Type t = p.PropertyType;
+                if (t == typeof(string) || t.IsArray || t.IsGenericType) p.ValueProvider = new NeverNull(p.ValueProvider, t);
                 return p;
+            }
+
+            /// <summary>Writes a null string or list as Unity does: empty.</summary>
+            sealed class NeverNull : IValueProvider
+            {
+                readonly IValueProvider inner;
+                readonly Type type;
+                public NeverNull(IValueProvider inner, Type type) { this.inner = inner; this.type = type; }
+                public void SetValue(object target, object value) => inner.SetValue(target, value);
+                public object GetValue(object target) => inner.GetValue(target)
+                    ?? (type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
             }
 
             protected override JsonObjectContract CreateObjectContract(Type objectType)
