@@ -76,8 +76,6 @@ namespace UnityEngine
 
         internal static void RemoveRoot(GameObject go) => sceneRoots.Remove(go);
 
-        internal static void ReplaceRoot(Transform old, Transform now) { }
-
         // ---- life cycle ----
 
         static MethodInfo Message(Type type, string name)

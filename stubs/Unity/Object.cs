@@ -198,7 +198,6 @@ namespace UnityEngine
             foreach (Transform c in children) c.parentValue = other;
             gameObject.components[gameObject.components.IndexOf(this)] = other;
             gameObject.transform = other;
-            Engine.ReplaceRoot(this, other);
         }
 
         public Transform parent

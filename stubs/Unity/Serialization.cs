@@ -62,8 +62,7 @@ namespace UnityEngine
                 object value = null;
                 if (t == typeof(string)) value = "";
                 else if (t.IsArray) value = Array.CreateInstance(t.GetElementType(), 0);
-                else if (t.IsGenericType && !typeof(UnityEventBase).IsAssignableFrom(t)) value = Activator.CreateInstance(t);
-                else if (typeof(UnityEventBase).IsAssignableFrom(t)) value = Activator.CreateInstance(t);
+                else if (t.IsGenericType || typeof(UnityEventBase).IsAssignableFrom(t)) value = Activator.CreateInstance(t);
                 else if (IsPlainClass(t))
                 {
                     value = New(t);
