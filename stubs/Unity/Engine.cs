@@ -43,7 +43,6 @@ namespace UnityEngine
         public static bool BuildingAsset { get; private set; }
         public static int frameCount { get; private set; }
         public static float time { get; private set; }
-        public static string ActiveScene { get; private set; } = "";
         public static bool QuitRequested { get; internal set; }
         /// <summary>Errors and exceptions the scripts logged, in order.</summary>
         public static readonly List<string> Errors = new List<string>();
@@ -53,7 +52,7 @@ namespace UnityEngine
         {
             sceneRoots.Clear(); running.Clear(); startQueue.Clear(); destroyQueue.Clear(); scenes.Clear();
             Errors.Clear();
-            suspended = 0; sceneToLoad = null; frameCount = 0; time = 0; ActiveScene = ""; QuitRequested = false;
+            suspended = 0; sceneToLoad = null; frameCount = 0; time = 0; QuitRequested = false;
             BuildingAsset = false;
         }
 
@@ -294,8 +293,10 @@ namespace UnityEngine
         // ---- frames ----
 
         /// <summary>True while something waits for a coming frame: a Start, a coroutine, a destruction or a scene load.</summary>
-        public static bool Busy => startQueue.Count > 0 || destroyQueue.Count > 0 || sceneToLoad != null
-            || running.Any(c => c.waitFrame >= 0 || c.waitUntil >= 0);
+        public static bool Busy => FrameDue || running.Any(c => c.waitUntil >= 0);
+
+        /// <summary>True while something waits for the very next frame.</summary>
+        static bool FrameDue => startQueue.Count > 0 || destroyQueue.Count > 0 || sceneToLoad != null || running.Any(c => c.waitFrame >= 0);
 
         /// <summary>Simulated time at which the next timed coroutine is due, if any.</summary>
         public static float? NextTimedWait
@@ -351,9 +352,8 @@ namespace UnityEngine
             int n = 0;
             while (Busy && n < maxFrames && !QuitRequested)
             {
-                bool frameWait = startQueue.Count > 0 || destroyQueue.Count > 0 || sceneToLoad != null || running.Any(c => c.waitFrame >= 0);
                 float dt = 1f / 60f;
-                if (!frameWait && NextTimedWait is float due) dt = Math.Max(due - time, dt);
+                if (!FrameDue && NextTimedWait is float due) dt = Math.Max(due - time, dt);
                 Step(dt);
                 n++;
             }
@@ -375,7 +375,6 @@ namespace UnityEngine
         public static void BuildScene(string name)
         {
             if (!scenes.TryGetValue(name, out Action build)) throw new ArgumentException("Scene '" + name + "' is not registered");
-            ActiveScene = name;
             suspended++;
             try { build(); }
             finally { suspended--; }
