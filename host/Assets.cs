@@ -102,14 +102,15 @@ public static class Assets
     }
 
     /// <summary>
-    /// A character: its class with the data's values, its status (the enemies' one for enemies and
-    /// bosses) with the icons and texts it sets, the status details panel, and a child on the
-    /// characters' layer with CharacterInteraction, SpriteRenderer and BoxCollider2D.
+    /// A character: its class with the data's values. Enemies and bosses are their own battle
+    /// figure: their status with the icons and texts it sets, the status details panel, and a child
+    /// on the characters' layer with CharacterInteraction, SpriteRenderer and BoxCollider2D. Heroes
+    /// hold only their data: in battle they are drawn on an empty figure.
     /// </summary>
     static GameObject BuildCharacter(string file, bool enemy)
     {
         string id = Path.GetFileNameWithoutExtension(file);
-        GameObject go = BuildFigure(id, enemy);
+        GameObject go = enemy ? BuildFigure(id, true) : new GameObject(id);
         var character = (Character)go.AddComponent(GameType(id));
         JsonUtility.FromJsonOverwrite(File.ReadAllText(file), character);
         character.characterSprite = Art(id);

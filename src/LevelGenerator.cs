@@ -160,13 +160,13 @@ public class LevelGenerator : MonoBehaviour
                 foreach (KeyValuePair<int, List<Node>> pair in level.nodes)
                 {
                     // The start column is skipped and each link is drawn from the later stop back
-                    // to the stop before it; because a stop's next points forward, every link is
+                    // to the stop before it, through its before list, so every link is
                     // drawn exactly once.
                     if (!pair.Value.Contains(level.firstNode))
                     {
                         foreach (Node node in pair.Value)
                         {
-                            foreach (Node previous in node.next)
+                            foreach (Node previous in node.before)
                             {
                                 GameObject path = Instantiate(pathPrefab, levelTransform);
                                 path.name = node.gameObject.name + " -> " + previous.gameObject.name;
@@ -417,7 +417,7 @@ public class LevelGenerator : MonoBehaviour
             {
                 foreach (Node node in pair.Value)
                 {
-                    foreach (Node previous in node.next)
+                    foreach (Node previous in node.before)
                     {
                         GameObject path = Instantiate(pathPrefab, levelTransform);
                         path.name = node.gameObject.name + " -> " + previous.gameObject.name;

@@ -14,11 +14,12 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        /// <summary>A persistent call: a method on an engine object, with no argument or the event's own.</summary>
+        /// <summary>A persistent call: a method on an engine object, with no argument, the event's own, or one fixed in the scene.</summary>
         internal sealed class PersistentCall
         {
             internal Object target;
             internal MethodInfo method;
+            internal object[] arguments;
         }
 
         [NonSerialized] internal List<PersistentCall> persistent = new List<PersistentCall>();
@@ -26,10 +27,10 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() => runtime.Clear();
 
-        internal void AddPersistent(Delegate call)
+        internal void AddPersistent(Delegate call, object[] arguments = null)
         {
             if (call.Target is not Object target) throw new ArgumentException("A persistent listener needs an engine object as its target");
-            persistent.Add(new PersistentCall { target = target, method = call.Method });
+            persistent.Add(new PersistentCall { target = target, method = call.Method, arguments = arguments });
         }
 
         internal UnityEventBase CloneWith(Dictionary<Object, Object> map)
@@ -39,6 +40,7 @@ namespace UnityEngine.Events
             {
                 target = map.TryGetValue(p.target, out Object t) ? t : p.target,
                 method = p.method,
+                arguments = p.arguments,
             }));
             return copy;
         }
@@ -48,11 +50,13 @@ namespace UnityEngine.Events
             foreach (PersistentCall p in persistent.ToList())
             {
                 if (p.target == null) continue;
-                try { p.method.Invoke(p.target, p.method.GetParameters().Length == 0 ? null : args); }
+                try { p.method.Invoke(p.target, p.arguments ?? (p.method.GetParameters().Length == 0 ? null : args)); }
                 catch (TargetInvocationException e) { Engine.LogException(e.InnerException); }
             }
+            // As in Unity, a listener whose target is a destroyed engine object is skipped.
             foreach (Delegate d in runtime.ToList())
             {
+                if (d.Target is Object owner && owner == null) continue;
                 try { d.DynamicInvoke(args); }
                 catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             }
@@ -85,5 +89,7 @@ namespace UnityEditor.Events
     {
         public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call);
+        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
+        public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) => unityEvent.AddPersistent(call, new object[] { argument });
     }
 }
