@@ -153,6 +153,7 @@ public static class Assets
         box.size = new Vector2(1.5f, 2.5f);
         CharacterInteraction interaction = body.AddComponent<CharacterInteraction>();
         interaction.player = !enemy;
+        interaction.soloTarget = true;
         interaction.collid = box;
         interaction.interactableSr = SpriteChild(body, "Interactable", null, -1, false);
         interaction.selectableColor = new Color(1, 1, 0.4f, 1);

@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Starts the host in-process against a fresh data folder and plays the player's commands.
+/// </summary>
+public sealed class Play : IDisposable
+{
+    public readonly string Folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    public Play(bool start = true)
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", Folder);
+        if (start) Host.Start();
+    }
+
+    /// <summary>Starts the host again on the same data folder, as a player restarting the game.</summary>
+    public void Restart() => Host.Start();
+
+    /// <summary>
+    /// Plays commands in order; a command that finds no object, says anything else, or makes a
+    /// script log an error fails the test.
+    /// </summary>
+    public void Do(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            int errors = Engine.Errors.Count;
+            string output = Host.Run(command);
+            Assert.True(output.Length == 0, command + ": " + output);
+            Assert.True(Engine.Errors.Count == errors, command + ": " + string.Join("\n", Engine.Errors.Skip(errors)));
+        }
+    }
+
+    /// <summary>What is on screen, one line per object, from a path or everything.</summary>
+    public string Screen(string path = "") => Host.Run(("show " + path).Trim());
+
+    /// <summary>The text an object shows on screen ("" when it shows nothing).</summary>
+    public string Shown(string path) => Screen(path).Split('\n').FirstOrDefault(l => l.StartsWith(path + ": "))?.Substring(path.Length + 2) ?? "";
+
+    public string File(string name) => System.IO.File.ReadAllText(Path.Combine(Folder, name));
+
+    public GameState Save => GameState.CreateFromJSON(File("GameSave.dat"));
+
+    /// <summary>
+    /// New game with the given heroes, the random seed the clock would give set to a fixed one so
+    /// the run can be followed; Confirm starts it.
+    /// </summary>
+    public void NewGame(int seed, params string[] heroes)
+    {
+        Do("click Canvas/MainMenu/NewGame");
+        GameCreator.instance.gameState = new GameState(seed);
+        Do(heroes.Select(h => "click Canvas/GameCreation/Characters/" + h).ToArray());
+        Do("click Canvas/GameCreation/Confirm");
+    }
+
+    public void Dispose()
+    {
+        if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+    }
+}
