@@ -39,7 +39,8 @@ public sealed class Play : IDisposable
     public string Screen(string path = "") => Host.Run(("show " + path).Trim());
 
     /// <summary>The text an object shows on screen ("" when it shows nothing).</summary>
-    public string Shown(string path) => Screen(path).Split('\n').FirstOrDefault(l => l.StartsWith(path + ": "))?.Substring(path.Length + 2) ?? "";
+    public string Shown(string path) =>
+        Pointer.Resolve(path) is GameObject go ? Pointer.Dump(go).FirstOrDefault(l => l.StartsWith(path + ": "))?.Substring(path.Length + 2) ?? "" : "";
 
     public string File(string name) => System.IO.File.ReadAllText(Path.Combine(Folder, name));
 
