@@ -5,9 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The start: plays the Unity player's part. Registers the assets and the two scenes, loads
@@ -75,7 +73,7 @@ public static class Host
             "hover" => Act(Join(rest), go => Pointer.Hover(go, true)),
             "unhover" => Act(Join(rest), go => Pointer.Hover(go, false)),
             "drag" when rest.Count >= 2 => Act(Join(rest.SkipLast(1)), go => Pointer.Drag(go, Target(rest.Last()), () => Engine.RunUntilIdle())),
-            "select" when rest.Count >= 2 && int.TryParse(rest.Last(), out int n) => Act(Join(rest.SkipLast(1)), go => Select(go, n)),
+            "select" when rest.Count >= 2 && int.TryParse(rest.Last(), out int n) => Act(Join(rest.SkipLast(1)), go => Pointer.Select(go, n)),
             "wait" => Wait(rest),
             "quit" => Do(Application.Quit),
             _ => "Unknown command '" + line.Trim() + "'. Commands: " + Commands,
@@ -120,12 +118,5 @@ public static class Host
         if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
             return new Vector2(x, y);
         return Pointer.ScreenPosition(Find(target, out string missing) ?? throw new ArgumentException(missing));
-    }
-
-    static void Select(GameObject go, int n)
-    {
-        if (go.GetComponent<Dropdown>() is Dropdown d) d.value = n;
-        else if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown t) t.value = n;
-        else throw new ArgumentException(go.name + " is not a dropdown");
     }
 }

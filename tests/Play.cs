@@ -58,6 +58,16 @@ public sealed class Play : IDisposable
         Do("click Canvas/GameCreation/Confirm");
     }
 
+    /// <summary>Saves from the map and returns to the main menu, changes the save as given, and continues the run.</summary>
+    public void Resume(Action<GameState> change)
+    {
+        Do("click Canvas/MenuButton", "click Canvas/MenuPanel/SaveAndReturn");
+        GameState save = Save;
+        change(save);
+        System.IO.File.WriteAllText(Path.Combine(Folder, "GameSave.dat"), save.ToJson());
+        Do("click Canvas/MainMenu/Continue");
+    }
+
     public void Dispose()
     {
         if (Directory.Exists(Folder)) Directory.Delete(Folder, true);

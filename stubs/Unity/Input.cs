@@ -123,6 +123,16 @@ namespace UnityEngine
             Execute<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
         }
 
+        /// <summary>Picks a dropdown's option, as a click on it in the open list does.</summary>
+        public static void Select(GameObject go, int value)
+        {
+            Action pick = go.GetComponent<Dropdown>() is Dropdown d ? () => d.value = value
+                : go.GetComponent<TMPro.TMP_Dropdown>() is TMPro.TMP_Dropdown t ? () => t.value = value
+                : throw new ArgumentException(go.name + " is not a dropdown");
+            try { pick(); }
+            catch (Exception e) { Engine.LogException(e); }
+        }
+
         /// <summary>What is shown: each active object that shows something, by path, with its texts, sprites, colours and states.</summary>
         public static List<string> Dump(GameObject root = null)
         {

@@ -68,9 +68,11 @@ namespace UnityEngine
                 .Cast<Collider2D>().ToArray();
     }
 
-    /// <summary>An orthographic camera over a 1920x1080 screen.</summary>
-    public class Camera : Behaviour
+    /// <summary>An orthographic camera over a 1920x1080 screen; the screen dump tells where it looks.</summary>
+    public class Camera : Behaviour, IShown
     {
+        public string Describe() => "camera at " + (Vector2)transform.position;
+
         public float orthographicSize = 5;
 
         float PixelsPerUnit => Screen.height / (2 * orthographicSize);
