@@ -41,7 +41,7 @@ public class CampNode : Node
 
         panel = GameObject.Find("Canvas").transform.Find("CampPanel").gameObject;
         goldsText = panel.transform.Find("Gold").gameObject.GetComponent<Text>();
-        panels.AddRange(panel.GetComponentsInChildren<CharacterPanelCamp>());
+        panels.AddRange(panel.GetComponentsInChildren<CharacterPanelCamp>(true));
         leaveNode = panel.transform.Find("LeaveNodeButton").gameObject.GetComponent<Button>();
         leaveText = leaveNode.gameObject.GetComponent<AdaptativeText>();
         nodeText = panel.transform.Find("Text").gameObject.GetComponent<AdaptativeText>();

@@ -64,7 +64,7 @@ public class ChestNode : Node {
 
         cards = new List<SerializableCard>();
 
-        leaveText = button.gameObject.GetComponentInChildren<AdaptativeText>();
+        leaveText = button.gameObject.GetComponentInChildren<AdaptativeText>(true);
         nodeText = panel.transform.Find("Text").gameObject.GetComponent<AdaptativeText>();
 
         // This listener is never removed, so each chest generated adds another one to

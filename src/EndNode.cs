@@ -33,9 +33,9 @@ public class EndNode : Node {
         panel = GameObject.Find("Canvas").transform.Find("EndPanel").gameObject;
 
         button = panel.transform.Find("LeaveNodeButton").gameObject.GetComponent<Button>();
-        panels.AddRange(panel.GetComponentsInChildren<CharacterPanelCamp>());
+        panels.AddRange(panel.GetComponentsInChildren<CharacterPanelCamp>(true));
 
-        actionPoint = panel.transform.Find("ActionPoints").gameObject.GetComponentInChildren<Text>();
+        actionPoint = panel.transform.Find("ActionPoints").gameObject.GetComponentInChildren<Text>(true);
 
         // Here the text is read from the button itself, unlike ChestNode, which reads it from a
         // child.
