@@ -247,5 +247,6 @@ public class ChestNode : Node {
 
         button.onClick.RemoveAllListeners();
         GameController.instance.gameState.AddGolds(nbGold);
+        PlayerStats.instance.UpdateGolds();
     }
 }
