@@ -298,7 +298,7 @@ public class ShopNode : Node
                 // A duplicate does not count: decrementing the captured loop variable repeats this
                 // iteration. The loop therefore needs at least nbCardToGenerate distinct cards
                 // from the generator to finish.
-                if(cards.Keys.Contains(card))
+                if(cards.Keys.Any(x => x.cardID == card.cardID))
                 {
                     i = i-1;
                 }
