@@ -466,6 +466,8 @@ public class UpgradeShopNode : ShopNode
                 {
                     buyAT.ReloadText();
                 });
+                buyAT.translatedText = SettingsController.instance.upgradeButtonTranslation;
+                buyAT.ReloadText();
 
                 SettingsController.instance.settingsChanged.AddListener(listener3);
                 button.onClick.AddListener(delegate
