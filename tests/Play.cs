@@ -57,6 +57,19 @@ public sealed class Play : IDisposable
         Do("click Canvas/GameCreation/Confirm");
     }
 
+    /// <summary>
+    /// Saves and returns to the main menu, lets the test change the save (stop, gold, health ...),
+    /// then continues the run from it.
+    /// </summary>
+    public void Resume(Action<GameState> edit)
+    {
+        Do("click Canvas/MenuButton", "click Canvas/MenuPanel/SaveAndReturn");
+        GameState save = Save;
+        edit(save);
+        GameStateSerialization.SaveToFile(save);
+        Do("click Canvas/MainMenu/Continue");
+    }
+
     public void Dispose()
     {
         if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
