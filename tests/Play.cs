@@ -58,13 +58,16 @@ public sealed class Play : IDisposable
         Do("click Canvas/GameCreation/Confirm");
     }
 
-    /// <summary>Saves from the map and returns to the main menu, changes the save as given, and continues the run.</summary>
-    public void Resume(Action<GameState> change)
+    /// <summary>
+    /// Saves and returns to the main menu, lets the test change the save (stop, gold, health ...),
+    /// then continues the run from it.
+    /// </summary>
+    public void Resume(Action<GameState> edit)
     {
         Do("click Canvas/MenuButton", "click Canvas/MenuPanel/SaveAndReturn");
         GameState save = Save;
-        change(save);
-        System.IO.File.WriteAllText(Path.Combine(Folder, "GameSave.dat"), save.ToJson());
+        edit(save);
+        GameStateSerialization.SaveToFile(save);
         Do("click Canvas/MainMenu/Continue");
     }
 
