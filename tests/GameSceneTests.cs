@@ -170,6 +170,21 @@ public class GameSceneTests
     }
 
     [Fact]
+    public void HelpShowsTheStopsPages()
+    {
+        using var play = new Play();
+        play.NewGame(299, "Warrior", "Mage", "Priestess");
+        foreach (var (kind, page) in new (System.Type, string)[] { (typeof(ChestNode), "ChestPage"), (typeof(ShopNode), "ShopPage"), (typeof(CampNode), "CampPage"), (typeof(EndNode), "EndPage") })
+        {
+            play.Visit(Floor.nodes.Values.SelectMany(c => c).First(n => n.GetType() == kind));
+            play.Do("click Canvas/HelpButton");
+            Assert.NotEqual("", play.Shown("Canvas/HelpPanel/" + page + "/Text"));
+            Assert.Equal("", play.Shown("Canvas/HelpPanel/Interface"));
+            play.Do("click Canvas/HelpButton", "click Canvas/" + kind.Name.Replace("Node", "Panel") + "/LeaveNodeButton");
+        }
+    }
+
+    [Fact]
     public void LoadingOverlayShowsItsPicturesAndTipsUntilLoadingStops()
     {
         using var play = new Play();

@@ -71,6 +71,14 @@ public sealed class Play : IDisposable
         Do("click Canvas/MainMenu/Continue");
     }
 
+    /// <summary>Resumes the run from a stop linked to the given one, with the save changed as the test asks, and clicks the stop.</summary>
+    public void Visit(Node stop, Action<GameState> edit = null)
+    {
+        (int depth, int height, string name) = (stop.before[0].nodeDepth, stop.before[0].nodeHeight, stop.name);
+        Resume(s => { s.levelDepth = depth; s.nodeHeight = height; edit?.Invoke(s); });
+        Do("click Level/" + name);
+    }
+
     public void Dispose()
     {
         if (Directory.Exists(Folder)) Directory.Delete(Folder, true);

@@ -28,19 +28,11 @@ public class StopTests
     /// <summary>Checks the text an object shows, whole, over as many lines as it takes.</summary>
     static void Shows(Play play, string path, object text) => Assert.Contains($"{path}: \"{text}\"", play.Screen(path));
 
-    /// <summary>Resumes the run from a stop linked to the given one, with the save changed as the test asks, and clicks the stop.</summary>
-    static void Visit(Play play, Node stop, Action<GameState> edit = null)
-    {
-        (int depth, int height, string name) = (stop.before[0].nodeDepth, stop.before[0].nodeHeight, stop.name);
-        play.Resume(s => { s.levelDepth = depth; s.nodeHeight = height; edit?.Invoke(s); });
-        play.Do("click Level/" + name);
-    }
-
     [Fact]
     public void ChestGivesEachCardToTheHeroChosenWhenLeavingWithItsUpgradeAndGold()
     {
         using Play play = Start();
-        Visit(play, Stop(n => n is ChestNode), s => s.golds = 5);
+        play.Visit(Stop(n => n is ChestNode), s => s.golds = 5);
         var chest = (ChestNode)PlayerController.instance.actualNode;
         string rewards = "Canvas/ChestPanel/CardRewards/";
         Assert.Equal(chest.cardUpgrade ? 2 : 3, chest.cards.Count);
@@ -76,7 +68,7 @@ public class StopTests
         // The visit's rolls start from a state that draws the same card twice: it is offered once.
         UnityEngine.Random.InitState(6);
         UnityEngine.Random.State rolls = UnityEngine.Random.state;
-        Visit(play, Stop(n => n.GetType() == typeof(ShopNode)), s => { s.golds = 39; s.lastState = rolls; });
+        play.Visit(Stop(n => n.GetType() == typeof(ShopNode)), s => { s.golds = 39; s.lastState = rolls; });
         var shop = (ShopNode)PlayerController.instance.actualNode;
         string cards = "Canvas/ShopPanel/Card/";
         Assert.Equal(shop.cards.Count, shop.cards.Keys.Select(c => c.cardID).Distinct().Count());
@@ -108,7 +100,7 @@ public class StopTests
         using Play play = Start();
         Node stop = Stop(n => n.GetComponent<UpgradeShopNode>() != null);
         string cards = "Canvas/UpgradeShopPanel/Card/";
-        Visit(play, stop, s => s.golds = 100);
+        play.Visit(stop, s => s.golds = 100);
         string screen = play.Screen(cards);
         Assert.Equal(3, screen.Split('\n').Count(l => l.EndsWith("BuyButton(Clone)/Text: \"Améliorer\"")));
         Assert.DoesNotContain("RewardCardUI", screen);
@@ -122,7 +114,7 @@ public class StopTests
         play.Do("click Canvas/UpgradeShopPanel/LeaveNodeButton");
 
         // With every card of two heroes upgraded, the plain shop: cards for sale and one upgrade offer.
-        Visit(play, stop, s => s.characters.Take(2).SelectMany(c => c.skillCardID).ToList().ForEach(c => c.upgraded = true));
+        play.Visit(stop, s => s.characters.Take(2).SelectMany(c => c.skillCardID).ToList().ForEach(c => c.upgraded = true));
         screen = play.Screen(cards);
         Assert.Contains("RewardCardUI", screen);
         Shows(play, cards + "UpgradeCardUI(Clone)/BuyButton(Clone)/Text", "Améliorer");
@@ -133,7 +125,7 @@ public class StopTests
     public void CampPaysRevivesHealsAQuarterAndCleanses()
     {
         using Play play = Start();
-        Visit(play, Stop(n => n is CampNode), s =>
+        play.Visit(Stop(n => n is CampNode), s =>
         {
             s.characters[0].health = 0;
             s.characters[1].health = 10;
