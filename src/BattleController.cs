@@ -175,7 +175,7 @@ public class BattleController : GenericBattleController
                 // sky.
                 if (battle.groundedEnemies.Count == 0)
                 {
-                    if(battle.nbGroundedEnemies == 1)
+                    if(battle.nbFlyingEnemies == 1)
                     {
                         // A lone enemy is centred between the first two slots: slots at x 0 and 4
                         // put it at x 2, keeping the first slot's height.
