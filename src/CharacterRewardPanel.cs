@@ -76,8 +76,8 @@ public class CharacterRewardPanel : MonoBehaviour
         cardsDropdown.options.AddRange(cards);
         cardsDropdown.RefreshShownValue();
 
-        // Throws when every card is upgraded, because cardData is then empty.
-        chosenCard = cardData[cardsDropdown.value].GetComponent<Card>();
+        // With every card upgraded cardData is empty and there is no card to choose.
+        chosenCard = cardData.Count > 0 ? cardData[cardsDropdown.value].GetComponent<Card>() : null;
     }
 
     public IEnumerator SetUp(PlayerCharacter chara)
@@ -101,19 +101,19 @@ public class CharacterRewardPanel : MonoBehaviour
         this.listeners.Add(listenerCardSelector);
 
         // LevelUp runs once per SetUp. The text below shows "before" as the current values minus
-        // 5, so it depends on a level-up adding 5 to both health and healthMax.
+        // 8, what a level-up adds to both health and healthMax.
         character.LevelUp();
 
         var translation = SettingsController.instance.healthTranslation.Where(x => x.language == SettingsController.instance.settings.language);
         if (translation.Count() == 0)
         {
             health.text = SettingsController.instance.healthTranslation.Where(x => x.language == Language.Français).First().text
-                + "\n" + (character.health - 5) + " / " + (character.healthMax - 5) + " -> " + character.health + " / " + character.healthMax;
+                + "\n" + (character.health - 8) + " / " + (character.healthMax - 8) + " -> " + character.health + " / " + character.healthMax;
         }
         else
         {
             health.text = translation.First().text
-                + "\n" + (character.health - 5) + " / " + (character.healthMax - 5) + " -> " + character.health + " / " + character.healthMax;
+                + "\n" + (character.health - 8) + " / " + (character.healthMax - 8) + " -> " + character.health + " / " + character.healthMax;
         }
         
 
@@ -123,17 +123,17 @@ public class CharacterRewardPanel : MonoBehaviour
             if (currentTranslation.Count() == 0)
             {
                 health.text = SettingsController.instance.healthTranslation.Where(x => x.language == Language.Français).First().text
-                    + "\n" + (character.health - 5) + " / " + (character.healthMax - 5) + " -> " + character.health + " / " + character.healthMax;
+                    + "\n" + (character.health - 8) + " / " + (character.healthMax - 8) + " -> " + character.health + " / " + character.healthMax;
             }
             else
             {
                 health.text = currentTranslation.First().text
-                    + "\n" + (character.health - 5) + " / " + (character.healthMax - 5) + " -> " + character.health + " / " + character.healthMax;
+                    + "\n" + (character.health - 8) + " / " + (character.healthMax - 8) + " -> " + character.health + " / " + character.healthMax;
             }
 
             // Finds the counts for the chosen card. If no entry matches, id is null and reading
             // its counts throws.
-            SerializableCard id = character.skillCardID.Where(x => x.cardID == chosenCard.ID).FirstOrDefault();
+            SerializableCard id = character.skillCardID.Where(x => x.cardID == chosenCard?.ID).FirstOrDefault();
             cardPreUpgrade?.SetUpInReward(false, character, chosenCard, id.nb, id.nbPlay, id.nbDiscard);
             cardPostUpgrade?.SetUpInReward(true, character, chosenCard, id.nb, id.nbPlay, id.nbDiscard);
             this.showingCardsText.ReloadText();
