@@ -32,8 +32,8 @@ public class Skeleton : EnemyCharacter
         if (doubleHit)
         {
             // If the first hit killed the target, the second hit is redirected to a fresh random
-            // living character, ignoring taunt.
-            if (target.health == 0)
+            // living character, ignoring taunt, while one is left.
+            if (target.health == 0 && characters.Any())
             {
                 characters = PlayerController.instance.GetCharacters();
                 target = characters.ElementAt(Random.Range(0, characters.Count()));
