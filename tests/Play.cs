@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -55,6 +56,21 @@ public sealed class Play : IDisposable
         GameCreator.instance.gameState = new GameState(seed);
         Do(heroes.Select(h => "click Canvas/GameCreation/Characters/" + h).ToArray());
         Do("click Canvas/GameCreation/Confirm");
+    }
+
+    /// <summary>Gives a hero a card, as a reward does, and draws it into the hand in battle.</summary>
+    public void Give(string hero, string cardID, bool upgraded = false)
+    {
+        SerializableCard card = null;
+        CardGenerator.instance.StartCoroutine(CardGenerator.instance.LoadCard(cardID, c => card = c));
+        Do("wait");
+        PlayerController player = PlayerController.instance;
+        player.AddCard((PlayerCharacter)player.GetCharacter(hero), card);
+        card.upgraded = upgraded;
+        player.deck.Remove(card);
+        player.hand.Add(card);
+        player.drawEvent.Invoke(new List<SerializableCard> { card });
+        Do("wait");
     }
 
     public void Dispose()
