@@ -25,16 +25,6 @@ public class BattleTests
         Assert.Empty(battle.battle.enemies);
     }
 
-    /// <summary>Saves and returns to the main menu, changes the save, and continues the run.</summary>
-    static void Resume(Play play, Action<GameState> change)
-    {
-        play.Do("click Canvas/MenuButton", "click Canvas/MenuPanel/SaveAndReturn");
-        GameState save = play.Save;
-        change(save);
-        GameStateSerialization.SaveToFile(save);
-        play.Do("click Canvas/MainMenu/Continue");
-    }
-
     [Fact]
     public void BattleIsWonWithCardsAndItsRewardCardGoesToTheChosenHero()
     {
@@ -75,7 +65,7 @@ public class BattleTests
         using var play = new Play();
         play.NewGame(5, "Warrior", "Mage", "Thief");
         Node boss = LevelGenerator.instance.level.nodes.Values.SelectMany(column => column).First(n => n is BossNode);
-        Resume(play, save =>
+        play.Resume(save =>
         {
             (save.levelDepth, save.nodeHeight) = (boss.before[0].nodeDepth, boss.before[0].nodeHeight);
             save.characters.ForEach(c => c.health = c.healthMax = 300);
@@ -97,7 +87,7 @@ public class BattleTests
         Assert.All(cards, id => Assert.Contains(warrior.skillCardID, c => c.cardID == id));
 
         // The floor-4 boss ends the run with the victory screen and each hero's stats.
-        Resume(play, save => (save.gameDepth, save.levelDepth, save.nodeHeight) = (4, 2, 0));
+        play.Resume(save => (save.gameDepth, save.levelDepth, save.nodeHeight) = (4, 2, 0));
         play.Do("click Level/3-0/Sprite");
         Assert.NotEqual("", play.Shown("FrontCanvas/Battle/BossPanel/Title"));
         Win(play);
@@ -113,7 +103,7 @@ public class BattleTests
     {
         using var play = new Play();
         play.NewGame(7, "Warrior", "Mage", "Priestess");
-        Resume(play, save => save.characters.ForEach(c => c.health = 1));
+        play.Resume(save => save.characters.ForEach(c => c.health = 1));
         play.Do("click Level/1-0/Sprite");
         for (int turn = 0; turn < 10 && !PlayerController.instance.GameOver(); turn++) play.Do("click FrontCanvas/Battle/EndTurn");
 
