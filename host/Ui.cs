@@ -98,10 +98,12 @@ public static class Ui
         return dropdown;
     }
 
-    /// <summary>Wires methods to an event as the scene saves them.</summary>
+    /// <summary>Wires methods to an event as the scene saves them (taking no argument, on an event with or without one).</summary>
     public static void On(UnityEventBase e, params UnityAction[] calls)
     {
-        foreach (UnityAction call in calls) UnityEventTools.AddVoidPersistentListener(e, call);
+        foreach (UnityAction call in calls)
+            if (e is UnityEvent plain) UnityEventTools.AddPersistentListener(plain, call);
+            else UnityEventTools.AddVoidPersistentListener(e, call);
     }
 
     /// <summary>Wires a method with a fixed argument to an event as the scene saves it.</summary>
