@@ -101,7 +101,7 @@ public static class GameScene
         EndPanels(canvas, game, endGame, gameOver);
 
         GameObject front = Common.Loading();
-        BattleScreen(front, camera, game, hand, battles, bosses);
+        BattleScreen(front, camera, game, hand, battles, bosses, plainCard);
         menu.panels = new[] { "EndPanel", "CampPanel", "ChestPanel", "ShopPanel", "UpgradeShopPanel" }.Select(n => canvas.transform.Find(n).gameObject)
             .Concat(new[] { battles.battleCanvas, bosses.battleCanvas }).ToList();
         settingsMenu.adaptativeTexts = Ui.Texts.ToList();
@@ -231,7 +231,7 @@ public static class GameScene
     /// battle field with the hero and enemy slots, the group and board targets, the background
     /// and the hand.
     /// </summary>
-    static void BattleScreen(GameObject front, GameObject camera, GameController game, HandController hand, BattleController battles, BossBattleController bosses)
+    static void BattleScreen(GameObject front, GameObject camera, GameController game, HandController hand, BattleController battles, BossBattleController bosses, GameObject cardUI)
     {
         GameObject screen = Ui.Go("Battle", front, false);
         screen.transform.SetSiblingIndex(0);
@@ -300,7 +300,7 @@ public static class GameScene
         Ui.Label(rewards, "Title", "Récompenses", "Rewards");
         battles.goldsText = Ui.Text(rewards, "Gold");
         battles.cardRewardPanel = Ui.Go("Cards", rewards);
-        battles.characterPanels = Enumerable.Range(1, 3).Select(i => LevelUpPanel(rewards, "Hero" + i, i)).ToList();
+        battles.characterPanels = Enumerable.Range(1, 3).Select(i => LevelUpPanel(rewards, "Hero" + i, i, cardUI)).ToList();
         battles.leaveNodeButton = Ui.Button(rewards, "Leave", "Partir", "Leave", battles.LeaveNode);
         battles.leaveNodeButtonText = battles.leaveNodeButton.GetComponent<AdaptativeText>();
         Ui.Show(battles.leaveNodeButton.onClick, false, screen);
@@ -310,7 +310,7 @@ public static class GameScene
     }
 
     /// <summary>A hero's level-up panel: the card to upgrade, its before and after faces, and health before -> after.</summary>
-    static CharacterRewardPanel LevelUpPanel(GameObject rewards, string name, int index)
+    static CharacterRewardPanel LevelUpPanel(GameObject rewards, string name, int index, GameObject cardUI)
     {
         GameObject go = Ui.Go(name, rewards, false, new Vector3(-6 + 4 * index, 0));
         CharacterRewardPanel panel = go.AddComponent<CharacterRewardPanel>();
@@ -327,7 +327,7 @@ public static class GameScene
         panel.cardPosition1 = Ui.Go("Before", go, true, new Vector3(-1, -2)).transform;
         panel.cardPosition2 = Ui.Go("After", go, true, new Vector3(1, -2)).transform;
         panel.cardRewardPanel = go.transform;
-        panel.cardUIPrefab = Engine.BuildAsset(() => Common.CardUI("CardUI"));
+        panel.cardUIPrefab = cardUI;
         return panel;
     }
 }

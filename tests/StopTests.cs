@@ -26,7 +26,7 @@ public class StopTests
     static int Copies(int hero, string id) => Hero(hero).skillCardID.Where(c => c.cardID == id).Sum(c => c.nb);
 
     /// <summary>Checks the text an object shows, whole, over as many lines as it takes.</summary>
-    static void Shows(Play play, string path, object text) => Assert.Contains($"{path}: \"{text}\"", play.Screen(path));
+    static void Shows(Play play, string path, object text) => Assert.Equal($"\"{text}\"", play.Shown(path));
 
     [Fact]
     public void ChestGivesEachCardToTheHeroChosenWhenLeavingWithItsUpgradeAndGold()
