@@ -196,7 +196,7 @@ public static class GameScene
         GameObject example = Common.CardUI("CardExample");
         example.transform.SetParent(help.cardHelpPanel.transform, false);
         help.cardExampleVisual = example.GetComponent<CardUIVisual>();
-        Common.LoadCard(help.cardExampleVisual.card, "Slash");
+        Common.LoadCard(help.cardExampleVisual.card, "Draw");
 
         void Section(ref GameObject field, string name, string fr, string en, GameObject page)
         {

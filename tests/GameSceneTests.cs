@@ -164,7 +164,10 @@ public class GameSceneTests
         play.Do("click Level/1-0", "click Canvas/HelpButton");
         Assert.Equal(new[] { "Battle", "Reward", "Card", "Interface" }, Sections());
         play.Do("click Canvas/HelpPanel/Card");
-        Assert.Equal("\"Taillade\"", play.Shown("Canvas/HelpPanel/CardPage/CardExample/Visual/Name"));
+        Assert.Equal("\"Pioche\"", play.Shown("Canvas/HelpPanel/CardPage/CardExample/Visual/Name"));
+        Assert.Equal("\"Pioche 2 cartes.\"", play.Shown("Canvas/HelpPanel/CardPage/CardExample/Visual/Description"));
+        play.Do("click Canvas/HelpPanel/Close", "click Canvas/MenuButton", "select Canvas/SettingsPanel/Language 1", "click Canvas/SettingsPanel/Close", "click Canvas/HelpButton", "click Canvas/HelpPanel/Card");
+        Assert.Equal("\"Draw 2 cards.\"", play.Shown("Canvas/HelpPanel/CardPage/CardExample/Visual/Description"));
         play.Do("click Canvas/HelpPanel/Close");
         Assert.Equal("", play.Shown("Canvas/HelpPanel"));
     }
