@@ -110,7 +110,9 @@ public class GameCreator : MonoBehaviour
     private IEnumerator Confirm()
     {
         // Each character is loaded one after another; the callback fills the stats into chara
-        // before it is added, so the three keep their selection order.
+        // before it is added, so the three keep their selection order. Each confirmation builds
+        // its own list, so a second click does not add the heroes twice.
+        List<SerializableCharacter> characters = new List<SerializableCharacter>();
         foreach (ToggleClick toggle in ToggleManager.instance.toggles)
         {
             SerializableCharacter chara = new SerializableCharacter(toggle);
@@ -126,8 +128,9 @@ public class GameCreator : MonoBehaviour
                     chara.skillCardID = pc.skillCardID.ToList();
                 }));
 
-            chosenCharacters.Add(chara);
+            characters.Add(chara);
         }
+        chosenCharacters = characters;
         // This also stamps each character's ID onto its own skill cards before the state is
         // written.
         gameState.SetCharacters(chosenCharacters);

@@ -52,7 +52,11 @@ public class MainMenuTests
         using var play = new Play();
         play.Do("click Canvas/MainMenu/NewGame", "click " + Creation + "/Difficulty");
         play.Do(new[] { "Warrior", "Mage", "Priestess" }.Select(h => "click " + Creation + "/Characters/" + h).ToArray());
-        play.Do("click " + Creation + "/Confirm");
+        // A double click on Confirm still saves the three heroes once.
+        GameObject confirm = Pointer.Resolve(Creation + "/Confirm");
+        Pointer.Click(confirm);
+        Pointer.Click(confirm);
+        Engine.RunUntilIdle();
 
         GameState save = play.Save;
         Assert.True(save.hardMode);
