@@ -70,7 +70,7 @@ public static class MainMenuScene
         creator.difficultyToggle = Ui.Toggle(creation, "Difficulty", "Mode difficile", "Hard mode");
         Ui.On(creator.difficultyToggle.onValueChanged, creator.ChangeDifficulty);
         Button cancel = Ui.Button(creation, "Cancel", "Annuler", "Cancel", creator.CancelCreation, toggles.CancelCreation);
-        Ui.Show(cancel.onClick, false, toggles.chara1.gameObject, toggles.chara2.gameObject, toggles.chara3.gameObject, creation);
+        Ui.Show(cancel.onClick, false, creation);
         Ui.Show(cancel.onClick, true, menu);
         Ui.Button(creation, "Confirm", "Confirmer", "Confirm", creator.ConfirmCreation);
 

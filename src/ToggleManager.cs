@@ -54,6 +54,7 @@ public class ToggleManager : MonoBehaviour
             toggle.isOn = false;
         }
         toggles.Clear();
+        ToggleToImage();
     }
 
     private void ToggleToImage()
