@@ -209,9 +209,16 @@ public class MenuController : MonoBehaviour
     /// </summary>
     public void CloseMenu()
     {
+        // The occupied flag set when the menu opened on the map is cleared with it; over a game
+        // panel the flag belongs to that panel.
+        bool menuOpen = !panels.Any(x => x.activeSelf) && (menuPanel.activeSelf || settingsPanel.activeSelf);
         deckPanel.SetActive(false);
         menuPanel.SetActive(false);
         settingsPanel.SetActive(false);
+        if (menuOpen)
+        {
+            GameController.instance.SetOccupied(false);
+        }
     }
 
     /// <summary>

@@ -72,6 +72,8 @@ public class GameSceneTests
                     {
                         Assert.Equal(new[] { "StartNode", "CampNode", "ShopNode", "BossNode" }, columns.Select(c => c.Single().GetType().Name));
                         Assert.Equal(NodeID.BossNode, columns[3][0].nodeID);
+                        // Three links, the start's to the camp included.
+                        Assert.Equal(3, LevelGenerator.instance.levelTransform.Cast<Transform>().Count(t => t.name.Contains(" -> ")));
                         continue;
                     }
                     Assert.IsType<StartNode>(columns[0].Single());
@@ -119,6 +121,9 @@ public class GameSceneTests
         play.Do("click Canvas/MenuPanel/Settings");
         Assert.Equal("", play.Shown("Canvas/MenuPanel"));
         play.Do("click Canvas/SettingsPanel/Close", "click Canvas/MenuButton");
+        Assert.False(GameController.instance.occupied);
+        // Help closes the menu, and the map answers again.
+        play.Do("click Canvas/MenuButton", "click Canvas/HelpButton", "click Canvas/HelpButton");
         Assert.False(GameController.instance.occupied);
 
         play.Do("click Canvas/DeckButton");
