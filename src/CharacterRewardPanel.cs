@@ -88,8 +88,8 @@ public class CharacterRewardPanel : MonoBehaviour
 
         this.listeners.Clear();
 
-        // The show-cards toggle can be used only when character.AllCardsUpgraded() returns true.
-        this.showingCards.interactable = character.AllCardsUpgraded();
+        // The show-cards toggle can be used only while the character has a card left to upgrade.
+        this.showingCards.interactable = !character.AllCardsUpgraded();
 
         yield return StartCoroutine(CardSelector());
 

@@ -65,8 +65,7 @@ public class PlayerCharacter : Character
 
     public bool AllCardsUpgraded()
     {
-        // Returns true while at least one card is still not upgraded.
-        return skillCardID.Any(x => !x.upgraded);
+        return !skillCardID.Any(x => !x.upgraded);
     }
 
     //Make the character level up, increasing their max hp de 8 hp.

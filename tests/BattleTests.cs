@@ -79,6 +79,9 @@ public class BattleTests
         PlayerCharacter warrior = (PlayerCharacter)PlayerController.instance.characters[0];
         Assert.Contains($"\"Santé\n{warrior.health - 8} / 300 -> {warrior.health} / 308\"", play.Screen("FrontCanvas/Battle/BattlePanel/Rewards/Hero1/Health"));
         Assert.Contains("not interactable", play.Shown("FrontCanvas/Battle/BattlePanel/Rewards/Hero2/Upgrade"));
+        // Before and after can be shown only for a hero with a card left to upgrade.
+        Assert.Contains("not interactable", play.Shown("FrontCanvas/Battle/BattlePanel/Rewards/Hero2/ShowCards"));
+        Assert.DoesNotContain("not interactable", play.Shown("FrontCanvas/Battle/BattlePanel/Rewards/Hero1/ShowCards"));
         play.Do("click FrontCanvas/Battle/BattlePanel/Rewards/Hero1/Upgrade", "click FrontCanvas/Battle/BattlePanel/Rewards/Next");
         Assert.True(warrior.skillCardID[0].upgraded);
         Assert.Equal(3, BattleController.instance.cards.Count);
