@@ -71,9 +71,10 @@ public class Skeleton : EnemyCharacter
             {
                 applyTaunt = true;
             }
-            // Double hits alternate every unstunned turn; nbHit mirrors the flag for the status
-            // display.
-            doubleHit = !doubleHit;
+            // Double hits alternate every unstunned turn: PlayTurn has already cleared the flag,
+            // so the next turn follows nbHit, the hits of the turn just played. nbHit mirrors the
+            // flag for the status display.
+            doubleHit = nbHit == 1;
             nbHit = doubleHit ? 2 : 1;
         }
         yield return StartCoroutine(UpdateEffects());

@@ -195,7 +195,7 @@ public class BattleRulesTests
     }
 
     [Fact]
-    public void SlimeKingSummonsAndASkeletonSecondHitFindsNoOneLeft()
+    public void SlimeKingSummonsAndASkeletonHitsTwiceEveryOtherTurn()
     {
         using var play = new Play();
         play.NewGame(7, "Warrior", "Mage", "Priestess");
@@ -216,8 +216,25 @@ public class BattleRulesTests
         Assert.Equal(("Slime", king.summonPositions[0], 1), (slime.ID, slime.transform.localPosition, king.summonedSlimes));
         Assert.Contains(slime.charInteraction.interactableSr, battle.enemyGroup.interactablesSr);
 
-        // A Skeleton's first turn hits twice; when the first hit fells the last hero, the second finds no one and the turn ends.
+        // A Skeleton hits twice on its first turn, then once, then twice again.
         foreach (Character hero in PlayerController.instance.characters) (hero.health, hero.shield) = (0, 0);
+        Character target = PlayerController.instance.characters[0];
+        target.health = 200;
+        Skeleton skeleton = Spawn<Skeleton>("Skeleton");
+        play.Do("wait");
+        var lost = new List<int> { 200 - target.health };
+        for (int turn = 0; turn < 2; turn++)
+        {
+            int before = target.health;
+            skeleton.StartCoroutine(skeleton.EndTurn());
+            skeleton.StartCoroutine(skeleton.PlayTurn());
+            play.Do("wait");
+            lost.Add(before - target.health);
+        }
+        Assert.Equal(new[] { 2, 1, 2 }.Select(hits => hits * lost[1]), lost);
+
+        // When its first hit fells the last hero, the second finds no one and the turn ends.
+        target.health = 0;
         PlayerController.instance.characters[2].health = 1;
         int errors = Engine.Errors.Count;
         Spawn<Skeleton>("Skeleton");
