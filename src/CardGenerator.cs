@@ -31,8 +31,8 @@ public class CardGenerator : MonoBehaviour
             cards[c.ID] = c.weight;
         });
 
-        Addressables.Release(handle);
         yield return handle;
+        Addressables.Release(handle);
     }
 
     public void RandomizeWeight()

@@ -40,6 +40,7 @@ public class CharacterGenerator : MonoBehaviour
                 }
             }
         );
+        yield return handle;
         Release(handle);
         handle = LoadAssetsAsync<GameObject>(
             "BossCharacters",
@@ -50,9 +51,8 @@ public class CharacterGenerator : MonoBehaviour
                 bossCharactersID[bossChara.name] = bossChara.weights[0];
             }
         );
-        Release(handle);
-        // The coroutine yields on the boss handle after it is released.
         yield return handle;
+        Release(handle);
     }
     public IEnumerator GenerateRandomCharacter(Action<GameObject> c)
     {
