@@ -86,6 +86,10 @@ public class LoadingController : MonoBehaviour {
 	IEnumerator LevelLoading() {
 		int i = 0;
 		while (loading) {
+			// With no pictures the loop waits a frame, so it never spins without yielding.
+			if (levelLoadingSprites.Count == 0) {
+				yield return null;
+			}
 			// Level and deck overlays loop the pictures endlessly and check the flag before each
 			// frame, so they can hide within one 0.3 s step of being stopped.
 			foreach (Sprite sprite in levelLoadingSprites) {
@@ -336,6 +340,10 @@ public class LoadingController : MonoBehaviour {
 	IEnumerator DeckLoading() {
 		int i = 0;
 		while (loading) {
+			// With no pictures the loop waits a frame, so it never spins without yielding.
+			if (deckLoadingSprites.Count == 0) {
+				yield return null;
+			}
 			// Same endless picture loop as the level overlay; see LevelLoading.
 			foreach (Sprite sprite in deckLoadingSprites) {
 				if (!loading) {
