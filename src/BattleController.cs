@@ -84,9 +84,9 @@ public class BattleController : GenericBattleController
         board.gameObject.SetActive(true);
 
         Sprite newBackground;
-        // With more than one background, two battles in a row never share one; with a single
-        // background the filtered set is empty and ElementAt throws.
-        if (lastBackground != null) //Allow to have a different background than the last one
+        // With more than one background, two battles in a row never share one; a single
+        // background is simply used again.
+        if (lastBackground != null && battleBackgrounds.Count() > 1) //Allow to have a different background than the last one
         {
             IEnumerable<Sprite> backgrounds = battleBackgrounds.Where(x => x != lastBackground);
             newBackground = backgrounds.ElementAt(Random.Range(0, backgrounds.Count()));

@@ -65,8 +65,8 @@ public class CardInteraction : MonoBehaviour, IPointerDownHandler, IBeginDragHan
         oldRotation = transform.rotation;
         oldScale = transform.localScale;
         transform.position += new Vector3(0f, 2.8f, 0f);
-        // An all-zero quaternion is used here as the rotation.
-        transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+        // The raised card faces straight.
+        transform.rotation = Quaternion.identity;
         transform.localScale *= 1.5f;
         cardVisual.ScaleUp();
         // Clearing firstClick marks the card as raised, which lets ScaleDown run.

@@ -5,9 +5,9 @@ public class CoinToss : CardBehaviour
 {
     public override void CardEffect(Character caster, bool doubleEffect, Character soloTarget, IEnumerable<Character> multiTarget)
     {
-        // Random.Range bound is re-evaluated each iteration, so the hit count varies and is not a
-        // fixed three to five.
-        for(int i=0;i<Random.Range(3, 6);i++){
+        // The hit count is rolled once, from three to five.
+        int hits = Random.Range(3, 6);
+        for(int i=0;i<hits;i++){
             if(interaction.serializableCard.upgraded)
             {
                 // Stops hitting once the target dies, still registering the play.

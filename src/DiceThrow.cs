@@ -6,8 +6,9 @@ public class DiceThrow : CardBehaviour
 {
     public override void CardEffect(Character caster, bool doubleEffect, Character soloTarget, IEnumerable<Character> multiTarget)
     {
-        // The upper bound is re-rolled each iteration, so the number of rolls is not fixed.
-        for(int i=0; i<Random.Range(2, 6);i++){
+        // The number of rolls is rolled once, from two to five.
+        int rolls = Random.Range(2, 6);
+        for(int i=0; i<rolls;i++){
             // Stops early once no targets remain so ElementAt never indexes an empty sequence.
             if(multiTarget.Count() == 0) {
                 if(!doubleEffect){

@@ -6,8 +6,9 @@ public class LuckyStrike : CardBehaviour
 {
     public override void CardEffect(Character caster, bool doubleEffect, Character soloTarget, IEnumerable<Character> multiTarget)
     {
-        // The loop bound is re-rolled every iteration, so the hit count varies.
-        for(int i=0; i<Random.Range(2, 6);i++){
+        // The hit count is rolled once, from two to five.
+        int hits = Random.Range(2, 6);
+        for(int i=0; i<hits;i++){
             // Stops once every enemy is dead so ElementAt never indexes an empty sequence.
             if(multiTarget.Count() == 0) {
                 if(!doubleEffect){
@@ -38,7 +39,8 @@ public class LuckyStrike : CardBehaviour
     /// </summary>
     public override void DiscardEffect(Character caster, List<Character> allies, IEnumerable<Character> enemies)
     {
-        for(int i=0; i<Random.Range(2, 6);i++){
+        int hits = Random.Range(2, 6);
+        for(int i=0; i<hits;i++){
             // Ends early when enemies run out, still reporting the sacrifice.
             if(enemies.Count() == 0)
             {
