@@ -50,13 +50,14 @@ public class CampNode : Node
         // Event runs.
         nbGold = UnityEngine.Random.Range(8, 27);
 
-        // Registers a listener every time this method runs and never removes it; the listener
-        // reloads the texts when the settings change.
-        SettingsController.instance.settingsChanged.AddListener(() =>
+        // Registers a listener that reloads the texts when the settings change; it is removed when
+        // the node is destroyed.
+        settingsListener = () =>
         {
             leaveText.ReloadText();
             nodeText.ReloadText();
-        });
+        };
+        SettingsController.instance.settingsChanged.AddListener(settingsListener);
 
         yield return null;
     }

@@ -67,13 +67,12 @@ public class ChestNode : Node {
         leaveText = button.gameObject.GetComponentInChildren<AdaptativeText>(true);
         nodeText = panel.transform.Find("Text").gameObject.GetComponent<AdaptativeText>();
 
-        // This listener is never removed, so each chest generated adds another one to
-        // settingsChanged.
-        SettingsController.instance.settingsChanged.AddListener(() => {
+        // This listener is removed when the node is destroyed.
+        settingsListener = () => {
             leaveText.ReloadText();
             nodeText.ReloadText();
-        }
-        );
+        };
+        SettingsController.instance.settingsChanged.AddListener(settingsListener);
 
         results = new Dictionary<RewardToggleManager, SerializableCard>();
         StartCoroutine(GenerateChest());

@@ -42,11 +42,14 @@ public class EndNode : Node {
         leaveText = button.gameObject.GetComponent<AdaptativeText>();
         nodeText = panel.transform.Find("Text").gameObject.GetComponent<AdaptativeText>();
 
-        SettingsController.instance.settingsChanged.AddListener(() => {
+        settingsListener = () => {
             leaveText.ReloadText();
             nodeText.ReloadText();
-        }
-        );
+        };
+        SettingsController.instance.settingsChanged.AddListener(settingsListener);
+        // The leave button is shared by every floor's end node, so the last floor's handler is
+        // dropped first.
+        button.onClick.RemoveAllListeners();
         button.onClick.AddListener(() => Result());
 
         yield return null;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 /// <summary>
@@ -28,6 +29,9 @@ public class Node : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler, IP
 
     public GameObject panel;
 
+    /// <summary>Settings listener that GenerateEvent adds for the panel's texts; removed when the node is destroyed.</summary>
+    public UnityAction settingsListener;
+
     private void Awake() {
         this.next = new List<Node>();
         this.before = new List<Node>();
@@ -36,6 +40,12 @@ public class Node : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler, IP
         // none, both fields are null.
         spriteRenderer = GetComponentsInChildren<SpriteRenderer>().Where(x => x.gameObject.name == "Sprite").FirstOrDefault();
         boxCollider = GetComponentsInChildren<BoxCollider2D>().Where(x => x.gameObject.name == "Sprite").FirstOrDefault();
+    }
+
+    private void OnDestroy() {
+        if (settingsListener != null) {
+            SettingsController.instance.settingsChanged.RemoveListener(settingsListener);
+        }
     }
 
     public virtual void StartEvent() {

@@ -6,7 +6,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Shop stop. It offers random cards at random prices, plus at most one paid upgrade. Every
-/// listener it adds is removed, and every card it creates is destroyed, through the leave button.
+/// listener its visit adds is removed, and every card it creates is destroyed, through the leave
+/// button; the settings listener of GenerateEvent goes when the node is destroyed.
 /// </summary>
 public class ShopNode : Node
 {    
@@ -45,7 +46,7 @@ public class ShopNode : Node
 
     /// <summary>
     /// Looks up the shared shop UI by object name under the Canvas. Those names must match the
-    /// scene hierarchy. This adds a settings listener on every call, and nothing here removes it.
+    /// scene hierarchy. The settings listener it adds is removed when the node is destroyed.
     /// </summary>
     public override IEnumerator GenerateEvent(bool mystery)
     {
@@ -58,10 +59,11 @@ public class ShopNode : Node
         leaveText = button.gameObject.GetComponent<AdaptativeText>();
         nodeText = panel.transform.Find("Text").gameObject.GetComponent<AdaptativeText>();
 
-        SettingsController.instance.settingsChanged.AddListener(() => {
+        settingsListener = () => {
             leaveText.ReloadText();
             nodeText.ReloadText();
-        });
+        };
+        SettingsController.instance.settingsChanged.AddListener(settingsListener);
 
         yield return null;
     }

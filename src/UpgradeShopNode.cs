@@ -20,12 +20,13 @@ public class UpgradeShopNode : ShopNode
         nodeText = panel.transform.Find("Text").gameObject.GetComponent<AdaptativeText>();
 
         // Registered each time the event is generated; it refreshes the leave label and node text
-        // after a language change.
-        SettingsController.instance.settingsChanged.AddListener(delegate
+        // after a language change, and is removed when the node is destroyed.
+        settingsListener = delegate
         {
             leaveText.ReloadText();
             nodeText.ReloadText();
-        });
+        };
+        SettingsController.instance.settingsChanged.AddListener(settingsListener);
 
 
         yield return null;
