@@ -2,8 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.
-UI;
+using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 /// <summary>
