@@ -37,7 +37,7 @@ public class CharacterStatusDetails : MonoBehaviour
             EffectText effectText = Instantiate(nothing, startTransform).GetComponent<EffectText>();
             // The "nothing" row passes a null character, so that prefab's Effect must be one whose
             // text never reads the character.
-            effectText.SetText(turn: 0, null);
+            effectText.SetText(0, null);
             effects.Add(effectText);
             // A single row uses the same panel layout as the one-row case at the end of the
             // method.
@@ -49,18 +49,18 @@ public class CharacterStatusDetails : MonoBehaviour
         // offset it is created with.
         if (chara.stunned)
         {
-            EffectText effectText2 = Instantiate(stun, startTransform).GetComponent<EffectText>();
-            effectText2.SetText(0, chara);
-            effects.Add(effectText2);
+            EffectText effectText = Instantiate(stun, startTransform).GetComponent<EffectText>();
+            effectText.SetText(0, chara);
+            effects.Add(effectText);
         }
         if (chara.taunted != null)
         {
-            EffectText effectText3 = Instantiate(taunt, startTransform).GetComponent<EffectText>();
-            effectText3.SetText(0, chara);
+            EffectText effectText = Instantiate(taunt, startTransform).GetComponent<EffectText>();
+            effectText.SetText(0, chara);
             // Each row sits 0.5 below the previous one: the row created when two rows already
             // exist gets y = -1.0.
-            effectText3.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-            effects.Add(effectText3);
+            effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+            effects.Add(effectText);
             // Highlights the taunting fighter. HideDetails stops it through the same
             // character.taunted reference.
             chara.taunted.charInteraction.TauntShow();
@@ -72,153 +72,153 @@ public class CharacterStatusDetails : MonoBehaviour
             // EffectText displays it as turn + 1.
             if (chara.poison[0] != 0)
             {
-                EffectText effectText4 = Instantiate(bleeding, startTransform).GetComponent<EffectText>();
-                effectText4.SetText(0, chara);
-                effectText4.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText4);
+                EffectText effectText = Instantiate(bleeding, startTransform).GetComponent<EffectText>();
+                effectText.SetText(0, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
             if (chara.poison[1] != 0)
             {
-                EffectText effectText5 = Instantiate(bleeding, startTransform).GetComponent<EffectText>();
-                effectText5.SetText(1, chara);
-                effectText5.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText5);
+                EffectText effectText = Instantiate(bleeding, startTransform).GetComponent<EffectText>();
+                effectText.SetText(1, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
             if (chara.poison[2] != 0)
             {
-                EffectText effectText6 = Instantiate(bleeding, startTransform).GetComponent<EffectText>();
-                effectText6.SetText(2, chara);
-                effectText6.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText6);
+                EffectText effectText = Instantiate(bleeding, startTransform).GetComponent<EffectText>();
+                effectText.SetText(2, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
         }
         if (chara.heal.Sum() > 0)
         {
             if (chara.heal[0] != 0)
             {
-                EffectText effectText7 = Instantiate(healing, startTransform).GetComponent<EffectText>();
-                effectText7.SetText(0, chara);
-                effectText7.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText7);
+                EffectText effectText = Instantiate(healing, startTransform).GetComponent<EffectText>();
+                effectText.SetText(0, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
             if (chara.heal[1] != 0)
             {
-                EffectText effectText8 = Instantiate(healing, startTransform).GetComponent<EffectText>();
-                effectText8.SetText(1, chara);
-                effectText8.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText8);
+                EffectText effectText = Instantiate(healing, startTransform).GetComponent<EffectText>();
+                effectText.SetText(1, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
             if (chara.heal[2] != 0)
             {
-                EffectText effectText9 = Instantiate(healing, startTransform).GetComponent<EffectText>();
-                effectText9.SetText(2, chara);
-                effectText9.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText9);
+                EffectText effectText = Instantiate(healing, startTransform).GetComponent<EffectText>();
+                effectText.SetText(2, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
         }
         if (chara.attackBuff.Sum() > 0)
         {
             if (chara.attackBuff[0] != 0)
             {
-                EffectText effectText10 = Instantiate(strength, startTransform).GetComponent<EffectText>();
-                effectText10.SetText(0, chara);
-                effectText10.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText10);
+                EffectText effectText = Instantiate(strength, startTransform).GetComponent<EffectText>();
+                effectText.SetText(0, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
             if (chara.attackBuff[1] != 0)
             {
-                EffectText effectText11 = Instantiate(strength, startTransform).GetComponent<EffectText>();
-                effectText11.SetText(1, chara);
-                effectText11.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText11);
+                EffectText effectText = Instantiate(strength, startTransform).GetComponent<EffectText>();
+                effectText.SetText(1, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
             if (chara.attackBuff[2] != 0)
             {
-                EffectText effectText12 = Instantiate(strength, startTransform).GetComponent<EffectText>();
-                effectText12.SetText(2, chara);
-                effectText12.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText12);
+                EffectText effectText = Instantiate(strength, startTransform).GetComponent<EffectText>();
+                effectText.SetText(2, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
         }
         if (chara.attackDebuff.Sum() > 0)
         {
             if (chara.attackDebuff[0] != 0)
             {
-                EffectText effectText13 = Instantiate(weak, startTransform).GetComponent<EffectText>();
-                effectText13.SetText(0, chara);
-                effectText13.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText13);
+                EffectText effectText = Instantiate(weak, startTransform).GetComponent<EffectText>();
+                effectText.SetText(0, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
             if (chara.attackDebuff[1] != 0)
             {
-                EffectText effectText14 = Instantiate(weak, startTransform).GetComponent<EffectText>();
-                effectText14.SetText(1, chara);
-                effectText14.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText14);
+                EffectText effectText = Instantiate(weak, startTransform).GetComponent<EffectText>();
+                effectText.SetText(1, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
             if (chara.attackDebuff[2] != 0)
             {
-                EffectText effectText15 = Instantiate(weak, startTransform).GetComponent<EffectText>();
-                effectText15.SetText(2, chara);
-                effectText15.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText15);
+                EffectText effectText = Instantiate(weak, startTransform).GetComponent<EffectText>();
+                effectText.SetText(2, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
         }
         if (chara.resistanceBuff.Sum() > 0)
         {
             if (chara.resistanceBuff[0] != 0)
             {
-                EffectText effectText16 = Instantiate(resist, startTransform).GetComponent<EffectText>();
-                effectText16.SetText(0, chara);
-                effectText16.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText16);
+                EffectText effectText = Instantiate(resist, startTransform).GetComponent<EffectText>();
+                effectText.SetText(0, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
             if (chara.resistanceBuff[1] != 0)
             {
-                EffectText effectText17 = Instantiate(resist, startTransform).GetComponent<EffectText>();
-                effectText17.SetText(1, chara);
-                effectText17.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText17);
+                EffectText effectText = Instantiate(resist, startTransform).GetComponent<EffectText>();
+                effectText.SetText(1, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
             if (chara.resistanceBuff[2] != 0)
             {
-                EffectText effectText18 = Instantiate(resist, startTransform).GetComponent<EffectText>();
-                effectText18.SetText(2, chara);
-                effectText18.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText18);
+                EffectText effectText = Instantiate(resist, startTransform).GetComponent<EffectText>();
+                effectText.SetText(2, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
         }
         if (chara.resistanceDebuff.Sum() > 0)
         {
             if (chara.resistanceDebuff[0] != 0)
             {
-                EffectText effectText19 = Instantiate(vulne, startTransform).GetComponent<EffectText>();
-                effectText19.SetText(0, chara);
-                effectText19.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText19);
+                EffectText effectText = Instantiate(vulne, startTransform).GetComponent<EffectText>();
+                effectText.SetText(0, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
             if (chara.resistanceDebuff[1] != 0)
             {
-                EffectText effectText20 = Instantiate(vulne, startTransform).GetComponent<EffectText>();
-                effectText20.SetText(1, chara);
-                effectText20.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText20);
+                EffectText effectText = Instantiate(vulne, startTransform).GetComponent<EffectText>();
+                effectText.SetText(1, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
             if (chara.resistanceDebuff[2] != 0)
             {
-                EffectText effectText21 = Instantiate(vulne, startTransform).GetComponent<EffectText>();
-                effectText21.SetText(2, chara);
-                effectText21.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-                effects.Add(effectText21);
+                EffectText effectText = Instantiate(vulne, startTransform).GetComponent<EffectText>();
+                effectText.SetText(2, chara);
+                effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+                effects.Add(effectText);
             }
         }
         // debuffResist is a single value rather than per-slot, so it always passes slot 0.
         if (chara.debuffResist > 0)
         {
-            EffectText effectText22 = Instantiate(debRes, startTransform).GetComponent<EffectText>();
-            effectText22.SetText(0, chara);
-            effectText22.gameObject.transform.localPosition = new Vector3(0f, (0f - (float)effects.Count()) * 0.5f, 0f);
-            effects.Add(effectText22);
+            EffectText effectText = Instantiate(debRes, startTransform).GetComponent<EffectText>();
+            effectText.SetText(0, chara);
+            effectText.gameObject.transform.localPosition = new Vector3(0f, -effects.Count() * 0.5f, 0f);
+            effects.Add(effectText);
         }
         // Layout from the final row count. Height is count * 0.55 and the start is lifted by count
         // times 0.15, 0.2 or 0.23, by band. For 4 rows that gives height 2.2 and y = 0.8; for 7
@@ -231,18 +231,18 @@ public class CharacterStatusDetails : MonoBehaviour
         }
         if (effects.Count() <= 3)
         {
-            sr.size = new Vector2(3f, (float)effects.Count() * 0.55f);
-            startTransform.localPosition = new Vector3(-1.1f, (float)effects.Count() * 0.15f, 0f);
+            sr.size = new Vector2(3f, effects.Count() * 0.55f);
+            startTransform.localPosition = new Vector3(-1.1f, effects.Count() * 0.15f, 0f);
             return;
         }
         if (effects.Count() <= 6)
         {
-            sr.size = new Vector2(3f, (float)effects.Count() * 0.55f);
-            startTransform.localPosition = new Vector3(-1.1f, (float)effects.Count() * 0.2f, 0f);
+            sr.size = new Vector2(3f, effects.Count() * 0.55f);
+            startTransform.localPosition = new Vector3(-1.1f, effects.Count() * 0.2f, 0f);
             return;
         }
-        sr.size = new Vector2(3f, (float)effects.Count() * 0.55f);
-        startTransform.localPosition = new Vector3(-1.1f, (float)effects.Count() * 0.23f, 0f);
+        sr.size = new Vector2(3f, effects.Count() * 0.55f);
+        startTransform.localPosition = new Vector3(-1.1f, effects.Count() * 0.23f, 0f);
     }
 
     /// <summary>

@@ -28,105 +28,93 @@ public class EffectText : MonoBehaviour
     {
         Regex regex = new Regex(patternA);
         Regex regexT = new Regex(patternT);
-        string description1 = "";
+        string filledText = "";
         switch (e)
         {
             case Effect.Bleed:
-                description1 = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
+                filledText = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
                 // Regex.Replace rewrites every occurrence in one pass, so later iterations find
                 // nothing left. #a# becomes the slot's value and #t# the slot index plus one. For
                 // slot 1 holding 3, "#a#" and "#t#" become "3" and "2".
-                foreach (var item in regex.Matches(description1))
+                foreach (var item in regex.Matches(filledText))
                 {
-                    var d = (Match)item;
-                    description1 = Regex.Replace(description1, patternA, c.poison[turn].ToString());
+                    filledText = Regex.Replace(filledText, patternA, c.poison[turn].ToString());
                 }
-                foreach (var item in regexT.Matches(description1))
+                foreach (var item in regexT.Matches(filledText))
                 {
-                    var d = (Match)item;
-                    description1 = Regex.Replace(description1, patternT, (turn + 1).ToString());
+                    filledText = Regex.Replace(filledText, patternT, (turn + 1).ToString());
                 }
                 break;
             case Effect.Heal:
-                description1 = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
-                foreach (var item in regex.Matches(description1))
+                filledText = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
+                foreach (var item in regex.Matches(filledText))
                 {
-                    var d = (Match)item;
-                    description1 = Regex.Replace(description1, patternA, c.heal[turn].ToString());
+                    filledText = Regex.Replace(filledText, patternA, c.heal[turn].ToString());
                 }
-                foreach (var item in regexT.Matches(description1))
+                foreach (var item in regexT.Matches(filledText))
                 {
-                    var d = (Match)item;
-                    description1 = Regex.Replace(description1, patternT, (turn + 1).ToString());
+                    filledText = Regex.Replace(filledText, patternT, (turn + 1).ToString());
                 }
                 break;
             case Effect.Strength:
-                description1 = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
-                foreach (var item in regex.Matches(description1))
+                filledText = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
+                foreach (var item in regex.Matches(filledText))
                 {
-                    var d = (Match)item;
-                    description1 = Regex.Replace(description1, patternA, c.attackBuff[turn].ToString());
+                    filledText = Regex.Replace(filledText, patternA, c.attackBuff[turn].ToString());
                 }
-                foreach (var item in regexT.Matches(description1))
+                foreach (var item in regexT.Matches(filledText))
                 {
-                    var d = (Match)item;
-                    description1 = Regex.Replace(description1, patternT, (turn + 1).ToString());
+                    filledText = Regex.Replace(filledText, patternT, (turn + 1).ToString());
                 }
                 break;
             case Effect.Weak:
-                description1 = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
-                foreach (var item in regex.Matches(description1))
+                filledText = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
+                foreach (var item in regex.Matches(filledText))
                 {
-                    var d = (Match)item;
-                    description1 = Regex.Replace(description1, patternA, c.attackDebuff[turn].ToString());
+                    filledText = Regex.Replace(filledText, patternA, c.attackDebuff[turn].ToString());
                 }
-                foreach (var item in regexT.Matches(description1))
+                foreach (var item in regexT.Matches(filledText))
                 {
-                    var d = (Match)item;
-                    description1 = Regex.Replace(description1, patternT, (turn + 1).ToString());
+                    filledText = Regex.Replace(filledText, patternT, (turn + 1).ToString());
                 }
                 break;
             case Effect.Resist:
-                description1 = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
-                foreach (var item in regex.Matches(description1))
+                filledText = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
+                foreach (var item in regex.Matches(filledText))
                 {
-                    var d = (Match)item;
-                    description1 = Regex.Replace(description1, patternA, c.resistanceBuff[turn].ToString());
+                    filledText = Regex.Replace(filledText, patternA, c.resistanceBuff[turn].ToString());
                 }
-                foreach (var item in regexT.Matches(description1))
+                foreach (var item in regexT.Matches(filledText))
                 {
-                    var d = (Match)item;
-                    description1 = Regex.Replace(description1, patternT, (turn + 1).ToString());
+                    filledText = Regex.Replace(filledText, patternT, (turn + 1).ToString());
                 }
                 break;
             case Effect.Vulnerable:
-                description1 = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
-                foreach (var item in regex.Matches(description1))
+                filledText = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
+                foreach (var item in regex.Matches(filledText))
                 {
-                    var d = (Match)item;
-                    description1 = Regex.Replace(description1, patternA, c.resistanceDebuff[turn].ToString());
+                    filledText = Regex.Replace(filledText, patternA, c.resistanceDebuff[turn].ToString());
                 }
-                foreach (var item in regexT.Matches(description1))
+                foreach (var item in regexT.Matches(filledText))
                 {
-                    var d = (Match)item;
-                    description1 = Regex.Replace(description1, patternT, (turn + 1).ToString());
+                    filledText = Regex.Replace(filledText, patternT, (turn + 1).ToString());
                 }
                 break;
             case Effect.DebuffResist:
                 // This text has no placeholder; the value is appended directly after it.
-                description1 = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text + c.debuffResist.ToString();
+                filledText = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text + c.debuffResist.ToString();
                 break;
             case Effect.Stun:
-                description1 = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
+                filledText = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
                 break;
             case Effect.Taunt:
-                description1 = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
+                filledText = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
                 break;
             default:
-                description1 = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
+                filledText = description.Where(x => x.language == SettingsController.instance.settings.language).FirstOrDefault().text;
                 break;
         }
-        text.SetText(description1);
+        text.SetText(filledText);
 
     }
 }

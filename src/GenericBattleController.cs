@@ -149,58 +149,58 @@ public class GenericBattleController : MonoBehaviour
                         // the group or board collider instead.
                         characterInteraction.ChangeCollider(false);
                     }
-                    foreach (CharacterInteraction characterInteraction2 in enemies)
+                    foreach (CharacterInteraction characterInteraction in enemies)
                     {
-                        characterInteraction2.ChangeCollider(false);
+                        characterInteraction.ChangeCollider(false);
                     }
                     break;
                 case CardTargeting.Solo:
                     if (chosenCard.deckedBy.taunted == null)
                     {
-                        foreach (CharacterInteraction characterInteraction3 in players)
+                        foreach (CharacterInteraction characterInteraction in players)
                         {
                             // Living characters are always selectable; a character at exactly 0
                             // health is selectable only when the card's matching dead-target flag
                             // is set for its upgrade state.
-                            if (((chosenCard.card.canTargetDead && !chosenCard.serializableCard.upgraded) || (chosenCard.card.canTargetDeadUpgraded && chosenCard.serializableCard.upgraded)) && characterInteraction3.character.health == 0 || characterInteraction3.character.health > 0)
+                            if (((chosenCard.card.canTargetDead && !chosenCard.serializableCard.upgraded) || (chosenCard.card.canTargetDeadUpgraded && chosenCard.serializableCard.upgraded)) && characterInteraction.character.health == 0 || characterInteraction.character.health > 0)
                             {
-                                characterInteraction3.SetInteraction(true);
+                                characterInteraction.SetInteraction(true);
                             }
                         }
-                        foreach (CharacterInteraction characterInteraction4 in enemies)
+                        foreach (CharacterInteraction characterInteraction in enemies)
                         {
-                            characterInteraction4.SetInteraction(true);
+                            characterInteraction.SetInteraction(true);
                         }
                     }
                     else
                     {
                         // A taunted character forces the target: only the overlay whose character
                         // is the taunter becomes selectable, on either side.
-                        foreach (CharacterInteraction characterInteraction5 in players)
+                        foreach (CharacterInteraction characterInteraction in players)
                         {
-                            if (characterInteraction5.character == chosenCard.deckedBy.taunted)
+                            if (characterInteraction.character == chosenCard.deckedBy.taunted)
                             {
-                                characterInteraction5.SetInteraction(true);
+                                characterInteraction.SetInteraction(true);
                             }
                         }
-                        foreach (CharacterInteraction characterInteraction6 in enemies)
+                        foreach (CharacterInteraction characterInteraction in enemies)
                         {
-                            if (characterInteraction6.character == chosenCard.deckedBy.taunted)
+                            if (characterInteraction.character == chosenCard.deckedBy.taunted)
                             {
-                                characterInteraction6.SetInteraction(true);
+                                characterInteraction.SetInteraction(true);
                             }
                         }
                     }
                     break;
                 case CardTargeting.Board:
                     board.SetInteraction(true);
-                    foreach (CharacterInteraction characterInteraction7 in players)
+                    foreach (CharacterInteraction characterInteraction in players)
                     {
-                        characterInteraction7.ChangeCollider(false);
+                        characterInteraction.ChangeCollider(false);
                     }
-                    foreach (CharacterInteraction characterInteraction8 in enemies)
+                    foreach (CharacterInteraction characterInteraction in enemies)
                     {
-                        characterInteraction8.ChangeCollider(false);
+                        characterInteraction.ChangeCollider(false);
                     }
                     break;
                 default:
@@ -221,9 +221,9 @@ public class GenericBattleController : MonoBehaviour
         {
             characterInteraction.SetInteraction(false);
         }
-        foreach (CharacterInteraction characterInteraction2 in enemies)
+        foreach (CharacterInteraction characterInteraction in enemies)
         {
-            characterInteraction2.SetInteraction(false);
+            characterInteraction.SetInteraction(false);
         }
         // Cancel runs before chosenCard is cleared so the card can restore its own visuals.
         chosenCard?.CancelChosenCard();
