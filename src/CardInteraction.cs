@@ -20,11 +20,11 @@ public class CardInteraction : MonoBehaviour, IPointerDownHandler, IBeginDragHan
     /// <summary>
     /// SetUp gives each use a new event, so listeners from an earlier setup are dropped.
     /// </summary>
-    public UnityEngine.Events.UnityEvent SetUp(SerializableCard sc, Character para)
+    public UnityEngine.Events.UnityEvent SetUp(SerializableCard sc, Character owner)
     {
         serializableCard = sc;
         firstClick = true;
-        deckedBy = para;
+        deckedBy = owner;
         useCard = new UnityEngine.Events.UnityEvent();
         return useCard;
     }

@@ -39,14 +39,14 @@ public class CardLibrary : MonoBehaviour
                 {
                     // The loaded object is only a source; its Card data is copied onto a fresh
                     // prefab instance parented under cardsTransform.
-                    Card cj = gameobject.GetComponent<Card>();
+                    Card loadedCard = gameobject.GetComponent<Card>();
 
                     GameObject cardObj = Instantiate(cardPrefab, cardsTransform);
                     Card toLoad = cardObj.GetComponent<Card>();
 
                     CardUIVisual card = cardObj.GetComponent<CardUIVisual>();
 
-                    toLoad.Copy(cj);
+                    toLoad.Copy(loadedCard);
                     // Naming the object after the card entry keeps the hierarchy readable;
                     // GetCardEntry(false) is also the sort key for alphabetical order.
                     cardObj.name = toLoad.GetCardEntry(false).name;

@@ -50,7 +50,7 @@ public class CardUIVisual : MonoBehaviour
     /// Strips the markers and reprints the number as written, with no character scaling.
     /// float.ToString uses the current culture, so "2.5" can come out as "2,5".
     /// </summary>
-    protected MatchEvaluator evaluator4 = new MatchEvaluator(m =>
+    protected MatchEvaluator evaluatorRawAttack = new MatchEvaluator(m =>
         float.Parse(
             m.Value.Trim('#').Trim('r').Trim('a'),
             CultureInfo.InvariantCulture
@@ -58,9 +58,9 @@ public class CardUIVisual : MonoBehaviour
     );
 
     /// <summary>
-    /// Same body as evaluator4; it is applied to resistance matches in VisualMainMenu.
+    /// Same body as evaluatorRawAttack; it is applied to resistance matches in VisualMainMenu.
     /// </summary>
-    protected MatchEvaluator evaluator5 = new MatchEvaluator(m =>
+    protected MatchEvaluator evaluatorRawResistance = new MatchEvaluator(m =>
         float.Parse(
             m.Value.Trim('#').Trim('r').Trim('a'),
             CultureInfo.InvariantCulture
@@ -211,8 +211,8 @@ public class CardUIVisual : MonoBehaviour
         backgroundImage.sprite = upgrad ? card.upgradedBackgroundImage : card.backgroundImage;
 
         string desc = card.GetCardEntry(upgrad).description;
-        desc = regexAttack.Replace(desc, evaluator4);
-        desc = regexResistance.Replace(desc, evaluator5);
+        desc = regexAttack.Replace(desc, evaluatorRawAttack);
+        desc = regexResistance.Replace(desc, evaluatorRawResistance);
 
         nameText.SetText(card.GetCardEntry(upgrad).name, true);
         descriptionText.SetText(desc, true);

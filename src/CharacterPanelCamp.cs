@@ -48,7 +48,7 @@ public class CharacterPanelCamp : MonoBehaviour
 
         // Rebuilds the same text when the language changes. It uses the stored oldHealth, so the
         // healing is not repeated.
-        UnityEngine.Events.UnityAction listenerChangeCardText = new UnityEngine.Events.UnityAction(() =>
+        UnityEngine.Events.UnityAction listenerChangeHealthText = new UnityEngine.Events.UnityAction(() =>
         {
             var currentTranslation = SettingsController.instance.healthTranslation.Where(x => x.language == SettingsController.instance.settings.language);
             if (currentTranslation.Count() == 0)
@@ -61,7 +61,7 @@ public class CharacterPanelCamp : MonoBehaviour
             }
         });
 
-        listeners.Add(listenerChangeCardText);
+        listeners.Add(listenerChangeHealthText);
 
         foreach (var listener in listeners)
         {

@@ -55,14 +55,14 @@ public class EnemyCharacter : Character
         {
             return 0f;
         }
-        float debuff = attackBuff.Sum() - attackDebuff.Sum();
+        float netModifier = attackBuff.Sum() - attackDebuff.Sum();
         // Net debuffs may cut damage at most in half. Example: damage 6, buffs 1, debuffs 5 gives
         // net -4, below -3, so 3 is returned.
-        if (debuff < -damage / 2f)
+        if (netModifier < -damage / 2f)
         {
             return damage / 2f;
         }
-        return damage + debuff;
+        return damage + netModifier;
     }
 
     public override IEnumerator StartTurn()

@@ -49,14 +49,14 @@ public class PlayerStats : MonoBehaviour
 
     public void UpdateExperience()
     {
-        var translationDepth = SettingsController.instance.experienceTranslation.Where(x => x.language == SettingsController.instance.settings.language);
-        if (translationDepth.Count() == 0)
+        var translationExperience = SettingsController.instance.experienceTranslation.Where(x => x.language == SettingsController.instance.settings.language);
+        if (translationExperience.Count() == 0)
         {
             // The maximum of 10 is fixed text, so experience 7 reads "label\n7 / 10".
             experienceText.text = SettingsController.instance.experienceTranslation.Where(x => x.language == Language.Français).First().text + "\n" + GameController.instance.gameState.experience.ToString() + " / 10";
             return;
         }
-        experienceText.text = translationDepth.First().text + "\n" + GameController.instance.gameState.experience.ToString() + " / 10";
+        experienceText.text = translationExperience.First().text + "\n" + GameController.instance.gameState.experience.ToString() + " / 10";
     }
 
     public void Show()

@@ -94,9 +94,9 @@ public class SerializableCharacter
     /// Starting character: the six effect lists hold three zeros each, and the stats are filled in
     /// later from the loaded PlayerCharacter.
     /// </summary>
-    public SerializableCharacter(ToggleClick pc)
+    public SerializableCharacter(ToggleClick toggle)
     {
-        ID = pc.characterID;
+        ID = toggle.characterID;
         poison = new List<int> { 0, 0, 0 };
         heal = new List<int> { 0, 0, 0 };
         attackBuff = new List<int> { 0, 0, 0 };

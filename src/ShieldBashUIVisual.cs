@@ -10,7 +10,7 @@ public class ShieldBashUIVisual : CardUIVisual
             ? card.upgradedBackgroundImage
             : card.backgroundImage;
         string description = card.GetCardEntry(upgrad).description;
-        MatchEvaluator evaluator = (Match m) =>
+        MatchEvaluator evaluatorAttack = (Match m) =>
         {
             // Upgraded shows half the current shield, rounded away from zero: shield 5 gives 3,
             // shield 4 gives 2; otherwise the full shield.
@@ -19,14 +19,14 @@ public class ShieldBashUIVisual : CardUIVisual
                 : chara.shield.ToString();
         };
         // The resistance placeholder always shows the full shield, upgraded or not.
-        MatchEvaluator evaluator2 = (Match m) =>
+        MatchEvaluator evaluatorResistance = (Match m) =>
         {
             return chara.shield.ToString();
         };
         // Attack placeholders are replaced before resistance placeholders, each by its own
         // pattern.
-        description = regexAttack.Replace(description, evaluator);
-        description = regexResistance.Replace(description, evaluator2);
+        description = regexAttack.Replace(description, evaluatorAttack);
+        description = regexResistance.Replace(description, evaluatorResistance);
         nameText.SetText(card.GetCardEntry(upgrad).name);
         descriptionText.SetText(description);
         // Cost is shown only when the card is usable in its current upgrade state; otherwise the

@@ -14,7 +14,7 @@ public class ShieldBashVisual : CardVisual
         Regex attackRegex = new Regex(patternAttack);
         Regex resistanceRegex = new Regex(patternResistance);
         string description = card.GetCardEntry(upgrad).description;
-        MatchEvaluator evaluator = (Match m) =>
+        MatchEvaluator evaluatorAttack = (Match m) =>
         {
             // Same rule as the reward visual: upgraded shows shield/2 rounded away from zero (7
             // gives 4), otherwise the shield itself.
@@ -22,12 +22,12 @@ public class ShieldBashVisual : CardVisual
                 ? ((int)System.Math.Round(chara.shield / 2f, System.MidpointRounding.AwayFromZero)).ToString()
                 : chara.shield.ToString();
         };
-        MatchEvaluator evaluator2 = (Match m) =>
+        MatchEvaluator evaluatorResistance = (Match m) =>
         {
             return chara.shield.ToString();
         };
-        description = attackRegex.Replace(description, evaluator);
-        description = resistanceRegex.Replace(description, evaluator2);
+        description = attackRegex.Replace(description, evaluatorAttack);
+        description = resistanceRegex.Replace(description, evaluatorResistance);
         namet.SetText(card.GetCardEntry(upgrad).name);
         this.description.SetText(description);
     }
