@@ -349,7 +349,7 @@ public class BattleController : GenericBattleController
         
             if (levelUp)
             {
-                StartCoroutine(LevelRewards());	
+                StartCoroutine(LevelRewards());
             }
             else
             {
@@ -398,7 +398,7 @@ public class BattleController : GenericBattleController
                 // copying the base visual's state before destroying it.
                 if (card.specialCard != null && card.specialCard != string.Empty)
                 {
-                    CardUIVisual newCardVisual = (cardGO.AddComponent(System.Type.GetType(card.specialCard)) as CardUIVisual);
+                    CardUIVisual newCardVisual = cardGO.AddComponent(System.Type.GetType(card.specialCard)) as CardUIVisual;
                     newCardVisual.Copy(cardVisual);
                     Destroy(cardVisual);
                     cardVisual = newCardVisual;

@@ -53,9 +53,7 @@ public class BossBattleController : GenericBattleController
 
         // Picks one background at random; Random.Range with int bounds excludes the upper one, so
         // every index is valid.
-        var battleBack = battleBackgrounds[Random.Range(0, battleBackgrounds.Count())];
-
-        battleBackground.sprite= battleBack;
+        battleBackground.sprite = battleBackgrounds[Random.Range(0, battleBackgrounds.Count())];
         battleBackground.gameObject.SetActive(true);
 
         endTurnButton.gameObject.SetActive(true);
@@ -85,7 +83,7 @@ public class BossBattleController : GenericBattleController
 
 
 
-        List<Character> enemy = new List<Character>();
+        List<Character> enemiesTmp = new List<Character>();
         // Counts duplicates per enemy ID, starting at 0. Example: three bosses with the same ID
         // end at 2.
         Dictionary<string, int> dic = new Dictionary<string, int>();
@@ -106,10 +104,10 @@ public class BossBattleController : GenericBattleController
         foreach (BossCharacter bossEnemy in battle.enemies)
         {
 
-            GameObject gameObject = Instantiate(bossEnemy.gameObject, battleTransform);
-            gameObject.transform.localPosition = bossEnemy.position;
-            Character c = gameObject.GetComponent<Character>();
-            CharacterInteraction charInter = gameObject.GetComponentInChildren<CharacterInteraction>();
+            GameObject go = Instantiate(bossEnemy.gameObject, battleTransform);
+            go.transform.localPosition = bossEnemy.position;
+            Character c = go.GetComponent<Character>();
+            CharacterInteraction charInter = go.GetComponentInChildren<CharacterInteraction>();
             charInter.SetCharacter(c, charInter.gameObject.GetComponent<SpriteRenderer>());
             enemies.Add(charInter);
             c.charInteraction = charInter;
@@ -124,23 +122,23 @@ public class BossBattleController : GenericBattleController
                 enemies.Remove(charInter);
                 if (battle.playerTurn)
                 { 
-                    Destroy(gameObject); 
+                    Destroy(go); 
                 }
                 
             });
             
             // The per-ID counter goes to CharacterStatus and then counts down. With three same-ID
             // bosses they get 2, 1, 0.
-            gameObject.GetComponent<CharacterStatus>().SetUp(c, dic[bossEnemy.ID]);
+            go.GetComponent<CharacterStatus>().SetUp(c, dic[bossEnemy.ID]);
             dic[bossEnemy.ID]--;
 
-            enemy.Add(c);
+            enemiesTmp.Add(c);
 
         }
         // The list is replaced by the spawned instances so the battle refers to the scene objects
         // rather than the prefabs.
         battle.enemies.Clear();
-        battle.enemies.AddRange(enemy);
+        battle.enemies.AddRange(enemiesTmp);
 
         HandController.instance.StartBattle();
         

@@ -177,7 +177,7 @@ public class Character : MonoBehaviour
         taunted = character;
         statusChangeEvent.Invoke();
     }
-     public void Stun()
+    public void Stun()
     {
         if (debuffResist > 0)
         {

@@ -152,8 +152,7 @@ public class CharacterGenerator : MonoBehaviour
     }
     public void CreateEmptyCharacterGameObject(Transform transform, Action<GameObject> chara)
     {
-        var tmp = Instantiate(characterPrefab, transform);
-        chara(tmp);
+        chara(Instantiate(characterPrefab, transform));
     }
     /// <summary>
     /// The callback runs once per loaded character as each asset arrives.

@@ -88,6 +88,6 @@ public class EndNode : Node {
     }
 
     void Result() {
-            GameController.instance.NextLevel();
+        GameController.instance.NextLevel();
     }
 }

@@ -100,7 +100,7 @@ public class GameController : MonoBehaviour
         instance = this;
         // Caps the frame rate at the display refresh rate.
         Application.targetFrameRate = Screen.currentResolution.refreshRate;
-        gameState =  GameStateSerialization.LoadFromFile();
+        gameState = GameStateSerialization.LoadFromFile();
     }
 
     private IEnumerator Start()
@@ -132,7 +132,7 @@ public class GameController : MonoBehaviour
         // the file.
         gameState.gameOver = true;
         GameStateSerialization.SaveToFile(gameState);
-       StartCoroutine(EndGameController.instance.GameOver());
+        StartCoroutine(EndGameController.instance.GameOver());
     }
 
     public void DoGameEnd()

@@ -140,7 +140,6 @@ public class GameState
 
     public override string ToString()
     {
-        return "Seed: " + randomSeed.ToString() + "\n"
-            ;
+        return "Seed: " + randomSeed.ToString() + "\n";
     }
 }

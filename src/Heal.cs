@@ -11,14 +11,14 @@ public class Heal : CardBehaviour
             // Heal is a flat amount, not scaled by caster stats.
             foreach(Character char1 in multiTarget.ToList()) // Iterating over copy as it may get destroyed
             {
-                char1.GetHealed((int)Mathf.Round(5));
+                char1.GetHealed(5);
             }
         }
         else
         {
             foreach(Character char1 in multiTarget.ToList()) // Iterating over copy as it may get destroyed
             {
-                char1.GetHealed((int)Mathf.Round(3));
+                char1.GetHealed(3);
             }
         }
         

@@ -267,13 +267,13 @@ public class MenuController : MonoBehaviour
                 // and only nb shows the count.
                 if (chara1cards.Keys.Contains(card.cardID))
                 {
-                    chara1cards[card.cardID].ReloadInGame(upgraded: card.upgraded, character1, card.nb, card.nbPlay, card.nbDiscard);
+                    chara1cards[card.cardID].ReloadInGame(card.upgraded, character1, card.nb, card.nbPlay, card.nbDiscard);
                 }
                 else
                 {
                     // Waiting on each creation one card at a time keeps the order of children
                     // matching the order in skillCardID.
-                    yield return (CardGenerator.instance.CreateCardGameObject(card.cardID, (loadedCard) =>
+                    yield return CardGenerator.instance.CreateCardGameObject(card.cardID, (loadedCard) =>
                     {
                         GameObject newCard = GameObject.Instantiate(cardUIPrefab, chara1Deck.transform);
                         CardUIVisual script = newCard.GetComponent<CardUIVisual>();
@@ -288,9 +288,9 @@ public class MenuController : MonoBehaviour
                             Destroy(script);
                             script = newScript;
                         }
-                        script.SetUpInGame(upgraded: card.upgraded, character1, loadedCard.GetComponent<Card>(), card.nb, card.nbPlay, card.nbDiscard);
+                        script.SetUpInGame(card.upgraded, character1, loadedCard.GetComponent<Card>(), card.nb, card.nbPlay, card.nbDiscard);
                         chara1cards[card.cardID] = script;
-                    }));
+                    });
                 }
             }
             // The flag is cleared only after every card is handled; if the coroutine stops
@@ -309,11 +309,11 @@ public class MenuController : MonoBehaviour
             {
                 if (chara2cards.Keys.Contains(card.cardID))
                 {
-                    chara2cards[card.cardID].ReloadInGame(upgraded: card.upgraded, character2, card.nb, card.nbPlay, card.nbDiscard);
+                    chara2cards[card.cardID].ReloadInGame(card.upgraded, character2, card.nb, card.nbPlay, card.nbDiscard);
                 }
                 else
                 {
-                    yield return (CardGenerator.instance.CreateCardGameObject(card.cardID, (loadedCard) =>
+                    yield return CardGenerator.instance.CreateCardGameObject(card.cardID, (loadedCard) =>
                     {
                         GameObject newCard = GameObject.Instantiate(cardUIPrefab, chara2Deck.transform);
                         CardUIVisual script = newCard.GetComponent<CardUIVisual>();
@@ -324,9 +324,9 @@ public class MenuController : MonoBehaviour
                             Destroy(script);
                             script = newScript;
                         }
-                        script.SetUpInGame(upgraded: card.upgraded, character2, loadedCard.GetComponent<Card>(), card.nb, card.nbPlay, card.nbDiscard);
+                        script.SetUpInGame(card.upgraded, character2, loadedCard.GetComponent<Card>(), card.nb, card.nbPlay, card.nbDiscard);
                         chara2cards[card.cardID] = script;
-                    }));
+                    });
                 }
             }
             character2.cardChanged = false;
@@ -343,11 +343,11 @@ public class MenuController : MonoBehaviour
             {
                 if (chara3cards.Keys.Contains(card.cardID))
                 {
-                    chara3cards[card.cardID].ReloadInGame(upgraded: card.upgraded, character3, card.nb, card.nbPlay, card.nbDiscard);
+                    chara3cards[card.cardID].ReloadInGame(card.upgraded, character3, card.nb, card.nbPlay, card.nbDiscard);
                 }
                 else
                 {
-                    yield return (CardGenerator.instance.CreateCardGameObject(card.cardID, (loadedCard) =>
+                    yield return CardGenerator.instance.CreateCardGameObject(card.cardID, (loadedCard) =>
                     {
                         GameObject newCard = GameObject.Instantiate(cardUIPrefab, chara3Deck.transform);
                         CardUIVisual script = newCard.GetComponent<CardUIVisual>();
@@ -358,9 +358,9 @@ public class MenuController : MonoBehaviour
                             Destroy(script);
                             script = newScript;
                         }
-                        script.SetUpInGame(upgraded: card.upgraded, character3, loadedCard.GetComponent<Card>(), card.nb, card.nbPlay, card.nbDiscard);
+                        script.SetUpInGame(card.upgraded, character3, loadedCard.GetComponent<Card>(), card.nb, card.nbPlay, card.nbDiscard);
                         chara3cards[card.cardID] = script;
-                    }));
+                    });
                 }
             }
             character3.cardChanged = false;

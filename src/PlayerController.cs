@@ -198,19 +198,19 @@ public class PlayerController : MonoBehaviour
     {
         // This loops forever when no character has an unupgraded card; callers should check
         // AllCardsUpgraded first.
-        PlayerCharacter charac = ((PlayerCharacter)characters[UnityEngine.Random.Range(0, characters.Count())]);
+        PlayerCharacter charac = (PlayerCharacter)characters[UnityEngine.Random.Range(0, characters.Count())];
         List<SerializableCard> cards = charac.skillCardID.Where(c => !c.upgraded).ToList();
 
         while (cards.Count == 0)
         {
-            charac = ((PlayerCharacter)characters[UnityEngine.Random.Range(0, characters.Count())]);
+            charac = (PlayerCharacter)characters[UnityEngine.Random.Range(0, characters.Count())];
             cards = charac.skillCardID.Where(c => !c.upgraded).ToList();
         }
         return (cards[Random.Range(0, cards.Count())].cardID, charac);
     }
     public (string, Character) GetRandomCardForUpgrade(int charact)
     {
-        PlayerCharacter charac = ((PlayerCharacter)characters[charact]);
+        PlayerCharacter charac = (PlayerCharacter)characters[charact];
         List<SerializableCard> cards = charac.skillCardID.Where(c => !c.upgraded).ToList();
         // An empty cardID signals that this character has nothing left to upgrade.
         if (cards.Count() == 0)
@@ -461,7 +461,7 @@ public class PlayerController : MonoBehaviour
         GameController.instance.SetOccupied(true);
 
         PlayerStats.instance.Hide();
-        yield return (StartCoroutine(SetActualNode(node)));
+        yield return StartCoroutine(SetActualNode(node));
         actualNode.StartEvent();
 
 
@@ -480,7 +480,7 @@ public class PlayerController : MonoBehaviour
             foreach (Node n in actualNode.next)
             {
                 n.NotClickable();
-                yield return (null);
+                yield return null;
             }
             actualNode.LeaveNode();
         }
@@ -494,7 +494,7 @@ public class PlayerController : MonoBehaviour
         foreach (Node n in actualNode.next)
         {
             n.Clickable();
-            yield return (null);
+            yield return null;
         }
         yield return null;
     }

@@ -110,8 +110,7 @@ public class ShopNode : Node
                 // The cost is 35 to 64, since the upper bound is excluded. It is drawn once per
                 // visit.
                 int upgradeCost = Random.Range(35,65);
-                GameObject cardGO;
-                cardGO = Instantiate(GameController.instance.cardUIUpgradePrefab, cardPanel.transform);
+                GameObject cardGO = Instantiate(GameController.instance.cardUIUpgradePrefab, cardPanel.transform);
                 CardUIVisual visualUpgrade = cardGO.GetComponent<CardUIVisual>();
                 Card card = go.GetComponent<Card>();
                 Toggle upgradeButton = cardGO.GetComponentInChildren<Toggle>();

@@ -124,12 +124,12 @@ public class UpgradeShopNode : ShopNode
                     {
                         SettingsController.instance.settingsChanged.RemoveListener(listener);
                     });
-                    GameObject buyButton = Instantiate(GameController.instance.buyButtonPrefab, cardGO.transform);
+                    GameObject buyButtonGO = Instantiate(GameController.instance.buyButtonPrefab, cardGO.transform);
 
                    
                     
                     GameObject goldGO = Instantiate(GameController.instance.goldTextPrefab, cardGO.transform);
-                    buyButton.transform.localPosition = new Vector3(0, -320, 0);
+                    buyButtonGO.transform.localPosition = new Vector3(0, -320, 0);
                     goldGO.transform.localPosition = new Vector3(0, -416, 0);
                     Text tmpText = goldGO.GetComponent<Text>();
                     tmpText.text = upgradeCost.ToString();
@@ -146,7 +146,7 @@ public class UpgradeShopNode : ShopNode
                         SettingsController.instance.settingsChanged.RemoveListener(listener2);
                     });
 
-                    Button buybutton = buyButton.GetComponent<Button>();
+                    Button buybutton = buyButtonGO.GetComponent<Button>();
 
                     GameController.instance.gameState.goldAmountChanged.AddListener(delegate
                     {
@@ -229,12 +229,12 @@ public class UpgradeShopNode : ShopNode
                         SettingsController.instance.settingsChanged.RemoveListener(listener);
                     });
 
-                    GameObject buyButton = Instantiate(GameController.instance.buyButtonPrefab, cardGO.transform);
+                    GameObject buyButtonGO = Instantiate(GameController.instance.buyButtonPrefab, cardGO.transform);
 
 
 
                     GameObject goldGO = Instantiate(GameController.instance.goldTextPrefab, cardGO.transform);
-                    buyButton.transform.localPosition = new Vector3(0, -320, 0);
+                    buyButtonGO.transform.localPosition = new Vector3(0, -320, 0);
                     goldGO.transform.localPosition = new Vector3(0, -416, 0);
                     Text tmpText = goldGO.GetComponent<Text>();
                     tmpText.text = upgradeCost.ToString();
@@ -249,7 +249,7 @@ public class UpgradeShopNode : ShopNode
                         SettingsController.instance.settingsChanged.RemoveListener(listener2);
                     });
 
-                    Button buybutton = buyButton.GetComponent<Button>();
+                    Button buybutton = buyButtonGO.GetComponent<Button>();
                     GameController.instance.gameState.goldAmountChanged.AddListener(delegate
                     {
                         buybutton.interactable = GameController.instance.gameState.golds >= upgradeCost && !((PlayerCharacter)cardChara2.Item2).skillCardID.Where(x => x.cardID == cardChara2.Item1).FirstOrDefault().upgraded;
@@ -317,12 +317,12 @@ public class UpgradeShopNode : ShopNode
                     {
                         SettingsController.instance.settingsChanged.RemoveListener(listener);
                     });
-                    GameObject buyButton = Instantiate(GameController.instance.buyButtonPrefab, cardGO.transform);
+                    GameObject buyButtonGO = Instantiate(GameController.instance.buyButtonPrefab, cardGO.transform);
 
 
 
                     GameObject goldGO = Instantiate(GameController.instance.goldTextPrefab, cardGO.transform);
-                    buyButton.transform.localPosition = new Vector3(0, -320, 0);
+                    buyButtonGO.transform.localPosition = new Vector3(0, -320, 0);
                     goldGO.transform.localPosition = new Vector3(0, -416, 0);
                     Text tmpText = goldGO.GetComponent<Text>();
                     tmpText.text = upgradeCost.ToString();
@@ -337,7 +337,7 @@ public class UpgradeShopNode : ShopNode
                         SettingsController.instance.settingsChanged.RemoveListener(listener2);
                     });
 
-                    Button buybutton = buyButton.GetComponent<Button>();
+                    Button buybutton = buyButtonGO.GetComponent<Button>();
                     GameController.instance.gameState.goldAmountChanged.AddListener(delegate
                     {
                         buybutton.interactable = GameController.instance.gameState.golds >= upgradeCost && !((PlayerCharacter)cardChara3.Item2).skillCardID.Where(x => x.cardID == cardChara3.Item1).FirstOrDefault().upgraded;
@@ -433,9 +433,9 @@ public class UpgradeShopNode : ShopNode
                     SettingsController.instance.settingsChanged.RemoveListener(listener);
                 });
 
-                GameObject buyButton = Instantiate(GameController.instance.buyButtonPrefab, cardGO.transform);
+                GameObject buyButtonGO = Instantiate(GameController.instance.buyButtonPrefab, cardGO.transform);
                 GameObject goldGO = Instantiate(GameController.instance.goldTextPrefab, cardGO.transform);
-                buyButton.transform.localPosition = new Vector3(0, -320, 0);
+                buyButtonGO.transform.localPosition = new Vector3(0, -320, 0);
                 goldGO.transform.localPosition = new Vector3(0, -416, 0);
                 Text tmpText = goldGO.GetComponent<Text>();
                 tmpText.text = upgradeCost.ToString();
@@ -449,7 +449,7 @@ public class UpgradeShopNode : ShopNode
                     SettingsController.instance.settingsChanged.RemoveListener(listener2);
                 });
 
-                Button buybutton = buyButton.GetComponent<Button>();
+                Button buybutton = buyButtonGO.GetComponent<Button>();
                 GameController.instance.gameState.goldAmountChanged.AddListener(delegate
                 {
                     buybutton.interactable = GameController.instance.gameState.golds >= upgradeCost && !((PlayerCharacter)cardChara.Item2).skillCardID.Where(x => x.cardID == cardID).FirstOrDefault().upgraded;
@@ -505,11 +505,11 @@ public class UpgradeShopNode : ShopNode
                 // and in the buy handler.
                 rewardManager.SetUpCharacters();
 
-                GameObject buyButton = Instantiate(GameController.instance.buyButtonPrefab, cardGO.transform);
+                GameObject buyButtonGO = Instantiate(GameController.instance.buyButtonPrefab, cardGO.transform);
                 GameObject goldGO = Instantiate(GameController.instance.goldTextPrefab, cardGO.transform);
                 // Regular cards sit lower than upgrade offers (-448/-544 against -320/-416), so
                 // the button and price fit under the larger card layout.
-                buyButton.transform.localPosition = new Vector3(0, -448, 0);
+                buyButtonGO.transform.localPosition = new Vector3(0, -448, 0);
                 goldGO.transform.localPosition = new Vector3(0, -544, 0);
                 Text tmpText = goldGO.GetComponent<Text>();
                 tmpText.text = item.Value.ToString();
@@ -524,7 +524,7 @@ public class UpgradeShopNode : ShopNode
                     SettingsController.instance.settingsChanged.RemoveListener(listener);
                 });
 
-                Button buybutton = buyButton.GetComponent<Button>();
+                Button buybutton = buyButtonGO.GetComponent<Button>();
                 buybutton.onClick.AddListener(delegate ()
                 {
                     // The receiving character is read at click time, so the current toggle choice
@@ -609,9 +609,9 @@ public class UpgradeShopNode : ShopNode
                 // Only the card object is destroyed here; the reward toggle has no listeners
                 // removed, since it is destroyed along with the card.
                 button.onClick.AddListener(delegate
-               {
-                   Destroy(cardGO);
-               });
+                {
+                    Destroy(cardGO);
+                });
             }));
         }
         yield return null;
